@@ -1,0 +1,122 @@
+#if DEBUG
+using System.Diagnostics;
+using System.Windows;
+using SyteDor.Adb;
+using SyteDor.Export;
+using SyteDor.Sources;
+using SyteDor.UI.ViewModels;
+
+namespace SyteDor.App;
+
+public static class SelfTest
+{
+    public static async Task RunAsync(Window win, ShellViewModel shell, string outDir, string[] args)
+    {
+        Directory.CreateDirectory(outDir);
+        var s = shell.Session;
+        try
+        {
+            var serial = App.A(args, ag.al.v());
+            var dev = serial != null ? s.Adb : null;
+            if (serial != null && dev != null)
+            {
+                s.Source = await Task.Run(delegate
+                {
+                    return new AdbPhoneSource(dev!, serial, false);
+                });
+                shell.Navigate(ag.al.W());
+                var phone = (DeepViewModel)shell.Current;
+                var sw = Stopwatch.StartNew();
+                await phone.PhoneScanCommand.ExecuteAsync();
+                File.WriteAllText(Path.Combine(outDir, ag.al.w()), sw.Elapsed + ag.al.X() + phone.Status + ag.al.X() + phone.Summary + ag.al.X());
+                phone.Selected = phone.Items.FirstOrDefault((DeepItem i) => i.IsPhoto);
+                for (var i = 0; i < 25 && phone.PreviewImage == null; i++) await Task.Delay(200);
+                await Idle();
+                Shot(win, Path.Combine(outDir, ag.al.x()));
+                File.WriteAllText(Path.Combine(outDir, ag.al.Y()), ag.al.y());
+                System.Windows.Application.Current.Shutdown();
+                return;
+            }
+            var folder = App.A(args, ag.al.Z());
+            if (folder != null)
+            {
+                s.Source = new LocalFolderSource(folder, null);
+                shell.Navigate(ag.al.z());
+                var scan = (ScanViewModel)shell.Current;
+                var key = App.A(args, ag.al.aA());
+                if (key != null) scan.BackupKey = key;
+                await scan.StartCommand.ExecuteAsync();
+            }
+            foreach (var it in shell.Nav)
+            {
+                shell.Navigate(it.Key);
+                await Idle();
+                Shot(win, Path.Combine(outDir, (shell.Nav.IndexOf(it) + 1).ToString(ag.al.aa()) + ag.al.aB() + it.Key + ag.al.ab()));
+            }
+            if (s.Result != null)
+            {
+                shell.Navigate(ag.al.aC());
+                if (shell.Current is ChatsViewModel chats)
+                {
+                    chats.DeletedOnly = true;
+                    await Idle();
+                    Shot(win, Path.Combine(outDir, ag.al.ac()));
+                }
+                shell.Navigate(ag.al.aD());
+                if (shell.Current is FilesViewModel f)
+                {
+                    var photo = f.Items.FirstOrDefault((PhoneMediaFile x) => x.Category == FileCategory.Photo);
+                    if (photo != null)
+                    {
+                        f.Selected = photo;
+                        await f.PreviewCommand.ExecuteAsync();
+                        await Idle();
+                        Shot(win, Path.Combine(outDir, ag.al.ad()));
+                    }
+                }
+                shell.Navigate(ag.al.W());
+                if (shell.Current is DeepViewModel deep)
+                {
+                    await deep.PhoneScanCommand.ExecuteAsync();
+                    deep.Selected = deep.Items.FirstOrDefault((DeepItem i) => i.IsPhoto);
+                    for (var i = 0; i < 20 && deep.PreviewImage == null; i++) await Task.Delay(200);
+                    await Idle();
+                    Shot(win, Path.Combine(outDir, ag.al.aE()));
+                }
+                shell.Navigate(ag.al.ae());
+                var cv = shell.Current as CaseViewModel;
+                cv?.ReportCommand.Execute(null);
+            }
+            if (args.Contains(ag.al.u()))
+            {
+                shell.Navigate(ag.al.V());
+                await Idle();
+                Shot(win, Path.Combine(outDir, ag.al.aF()));
+            }
+            File.WriteAllLines(Path.Combine(outDir, ag.al.af()), ((WpfUiServices)s.Ui).Messages);
+            File.WriteAllText(Path.Combine(outDir, ag.al.Y()), ag.al.y());
+        }
+        catch (Exception ex)
+        {
+            File.WriteAllText(Path.Combine(outDir, ag.al.s()), ex.ToString());
+        }
+        System.Windows.Application.Current.Shutdown();
+    }
+
+    private static async Task Idle() { for (var i = 0; i < 4; i++) { await System.Windows.Threading.Dispatcher.CurrentDispatcher.InvokeAsync(delegate { }, System.Windows.Threading.DispatcherPriority.ApplicationIdle); await Task.Delay(120); } }
+
+    private static void Shot(Window w, string path)
+    {
+        var dpi = System.Windows.Media.VisualTreeHelper.GetDpi(w);
+        var rtb = new System.Windows.Media.Imaging.RenderTargetBitmap(
+            (int)(w.ActualWidth * dpi.DpiScaleX), (int)(w.ActualHeight * dpi.DpiScaleY),
+            dpi.PixelsPerInchX, dpi.PixelsPerInchY, System.Windows.Media.PixelFormats.Pbgra32);
+        rtb.Render(w);
+        var enc = new System.Windows.Media.Imaging.PngBitmapEncoder();
+        enc.Frames.Add(System.Windows.Media.Imaging.BitmapFrame.Create(rtb));
+        using var fs = File.Create(path);
+        enc.Save(fs);
+    }
+
+}
+#endif

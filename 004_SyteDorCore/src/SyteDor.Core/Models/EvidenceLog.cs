@@ -1,0 +1,11 @@
+using System.Text.Json.Serialization;
+
+namespace SyteDor.Core
+{
+    public enum EvidenceLevel
+    {
+        Info,
+        Warning,
+        Error
+    }
+}

@@ -1,0 +1,12 @@
+using System.Text.Json.Serialization;
+
+namespace SyteDor.Core
+{
+    public enum Severity
+    {
+        Info,
+        Warning,
+        Error,
+        Critical
+    }
+}

@@ -1,0 +1,3 @@
+namespace SyteDor.Export;
+
+public sealed record MediaFile(SyteDor.Sources.PhoneFile File, string Kind, bool Deleted, string? LinkedMessage);

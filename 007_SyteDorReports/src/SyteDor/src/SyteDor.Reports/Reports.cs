@@ -1,0 +1,75 @@
+using System.Net;
+using System.Text;
+using SyteDor.Calls;
+using SyteDor.Core;
+using SyteDor.Core.i18n;
+using SyteDor.Export;
+using SyteDor.WhatsApp;
+
+namespace SyteDor.Reports;
+
+/// <summary>Generates the HTML scan report: case and device details, summary cards, what could not be
+/// retrieved, conversations with deleted messages and the call recordings found.</summary>
+public static class ScanReport
+{
+    public static void Write(string path, CaseFolder c, ScanResult r, string source,
+                              Licensing.LicenseStatus license)
+    {
+        var s = new StringBuilder();
+        var di = r.Device;
+        s.Append(Strings.CssVars);
+        s.Append($"<header><h1>{E(Branding.Product)}</h1><p class=\"muted\">{E(Strings.SubtitleReport)} · " +
+                 $"{E(Branding.Name)} · {E(Branding.Company)} · {E(Strings.SiteUrl)}</p></header>");
+        s.Append("<table class=\"info\">");
+        Row(Strings.Case, c.Info.CaseId); Row(Strings.Client, c.Info.CustomerName); Row(Strings.Phone, c.Info.PhoneNumber);
+        Row(Strings.Device, di.Display.Length > 0 ? di.Display : (c.Info.DeviceBrand + " " + c.Info.DeviceModel).Trim());
+        Row(Strings.Serial, di.Serial); Row(Strings.Access, di.Rooted ? Strings.RowAccessAdb : di.Serial.Length > 0 ? Strings.RowAccessAdbSn : Strings.RowAccessOther);
+        Row(Strings.Source, source); Row(Strings.Technician, c.Info.Technician); Row(Strings.Scan, DateTime.Now.ToString(Strings.FmtDateTime));
+        Row(Strings.RowLicense, $"{Strings.Version} {Branding.Version} · {license.EditionName}");
+        s.Append("</table>");
+        s.Append($"<div class=\"grid\">");
+        Card(Strings.ReportMessages, r.Messages.Count(d => d.Origin == MessageOrigin.Received).ToString(Strings.FmtNumber),
+             $"{r.Chats.Count} {Strings.FChats}");
+        Card(Strings.ReportDeleted, r.DeletedMessages.ToString(Strings.FmtNumber),
+             $"{r.Messages.Count(d=>d.Origin==MessageOrigin.DeletedText)} / {r.Messages.Count(d=>d.Origin==MessageOrigin.DeletedMedia)} {Strings.FTextAndFilesRecovered}",
+             r.DeletedMessages > 0 ? "warn" : "");
+        Card(Strings.ReportRevokedNotices, r.RevokedMessages.ToString(Strings.FmtNumber), Strings.FPlaceholderOnly);
+        Card(Strings.ReportCallRecordings, r.Recordings.Count.ToString(Strings.FmtNumber),
+             $"{r.Recordings.Count(d=>d.State==RecordingState.Found)} {Strings.RecordingFound} / {r.Recordings.Count(d=>d.State==RecordingState.Inaccessible)} {Strings.FInaccessible}");
+        Card(Strings.ReportCallsInDb, r.Calls.Count.ToString(Strings.FmtNumber), $"{r.Calls.Count(d=>d.Deleted)} {Strings.FDeletedInDb}");
+        Card(Strings.ReportRawFiles, r.Media.Count.ToString(Strings.FmtNumber),
+             $"{r.Media.Count(d=>d.Deleted)} {Strings.FDeletedFromDb} / {r.Media.Count(d => d.Kind == Strings.KFile)} {Strings.KFile}");
+        s.Append("</div>");
+        if (r.Limits.Count > 0)
+        {
+            s.Append($"<h2>{Strings.WhatWasNotRetrieved}</h2><ul>");
+            foreach (var m in r.Limits) s.Append($"<li>{E(m)}</li>");
+            s.Append("</ul>");
+        }
+        var topChats = r.Messages.GroupBy(d => d.ChatName).Select(x => (Chat: x.Key, N: x.Count(), Del: x.Count(d => d.Origin is MessageOrigin.DeletedText or MessageOrigin.DeletedMedia), Notices: x.Count(d => d.Origin == MessageOrigin.RevokedNotice)))
+                        .OrderByDescending(x => x.Del).ThenByDescending(x => x.N).Take(40).ToList();
+        if (topChats.Count > 0)
+        {
+            s.Append($"<h2>{Strings.ConversationsWithDeletedMessages}</h2><table><tr><th>{Strings.CConversation}</th><th>{Strings.CWa}</th><th>{Strings.CDeleted}</th><th>{Strings.CIntegrityNotices}</th></tr>");
+            foreach (var x in topChats) s.Append($"<tr><td>{E(x.Chat)}</td><td>{x.N.ToString(Strings.FmtNumber)}</td><td class=\"{(x.Del>0?"warn":"")}\">{x.Del.ToString(Strings.FmtNumber)}</td><td>{x.Notices.ToString(Strings.FmtNumber)}</td></tr>");
+            s.Append("</table>");
+        }
+        if (r.Recordings.Count > 0)
+        {
+            s.Append($"<h2>{Strings.RecordingsFound}</h2><table><tr><th>{Strings.CWhen}</th><th>{Strings.CTo}</th><th>{Strings.CDuration}</th><th>{Strings.CState}</th><th>{Strings.CFileName}</th></tr>");
+            foreach (var x in r.Recordings.Take(300))
+                s.Append($"<tr><td>{x.When?.ToString(Strings.FmtDateTime)}</td><td>{E(x.Parsed.Contact ?? x.Parsed.Number ?? "")}</td><td>{E(x.Audio?.DurationText)}</td>" +
+                         $"<td class=\"{(x.State==RecordingState.Inaccessible?"warn":x.State==RecordingState.Found?"ok":"")}\">" +
+                         $"{E(x.State==RecordingState.Found?Strings.RecordingMetaFound:x.State==RecordingState.Inaccessible?Strings.RecordingMetaInaccessible + x.Audio?.Problem:Strings.RecordingMetaOnly)}</td><td>{E(x.DisplayName)}</td></tr>");
+            s.Append("</table>");
+        }
+        s.Append("<footer>");
+        s.Append($"<p>{E(Strings.ReportFooterTagline)} · {E(Branding.Company)} · {E(Strings.DisclaimerReportIssued)}</p></footer>");
+        File.WriteAllText(path, s.ToString(), new UTF8Encoding(false));
+
+        void Row(string label, string? v) { if (!string.IsNullOrWhiteSpace(v)) s.Append($"<tr><th>{E(label)}</th><td>{E(v)}</td></tr>"); }
+        void Card(string label, string value, string note, string cls = "") => s.Append($"<div class=\"card\"><div class=\"n\">{E(label)}</div><div class=\"num {cls}\">{E(value)}</div><div class=\"l\">{E(note)}</div></div>");
+    }
+
+    internal static string E(string? s) => WebUtility.HtmlEncode(s ?? "");
+}

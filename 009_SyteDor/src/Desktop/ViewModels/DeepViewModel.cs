@@ -1,0 +1,444 @@
+using System.Collections.ObjectModel;
+using SyteDor.Core;
+using SyteDor.Export;
+using SyteDor.Licensing;
+using SyteDor.Sources;
+using SyteDor.Sources.Carving;
+using System.Text.Json;
+
+namespace SyteDor.UI.ViewModels;
+
+/// <summary>
+/// Backs the Deep tab. It carves photos and videos out of the connected phone, a physical drive or a
+/// disk image, lists what was found and saves it into the case.
+/// </summary>
+public sealed class DeepViewModel : ObservableObject, IRefreshable, IDisposable
+{
+    private readonly Session session;
+    private CancellationTokenSource? cancellation;
+    private Stream? scanStream;
+    private List<DeepItem> found = [];
+    private readonly ObservableCollection<DeepItem> items = [];
+    private readonly ObservableCollection<DiskInfo> disks = [];
+    private readonly AsyncRelayCommand phoneScan;
+    private readonly AsyncRelayCommand diskScan;
+    private readonly AsyncRelayCommand imageScan;
+    private readonly RelayCommand refreshDisks;
+    private readonly RelayCommand cancel;
+    private readonly AsyncRelayCommand save;
+    private readonly RelayCommand admin;
+    private bool busy;
+    private string status = string.Empty;
+    private DiskInfo? selectedDisk;
+    private bool showPhotos = true;
+    private bool showVideos = true;
+    private bool hideSmall = true;
+    private bool onlyDeleted;
+    private readonly IReadOnlyList<string> sources = ["Phone", "Disk image", UiStrings.RawDeviceNodes, UiStrings.Compare, "All"];
+    private string sourceFilter = "All";
+    private string summary = string.Empty;
+    private DeepItem? selected;
+    private string? previewImage;
+
+    public DeepViewModel(Session s)
+    {
+        session = s;
+        phoneScan = new AsyncRelayCommand(PhoneScanAsync, () => !Busy && session.Source is not null);
+        diskScan = new AsyncRelayCommand(DiskScanAsync, () => !Busy && SelectedDisk is not null);
+        imageScan = new AsyncRelayCommand(ImageScanAsync, () => !Busy);
+        refreshDisks = new RelayCommand(RefreshDisks);
+        cancel = new RelayCommand(() => cancellation?.Cancel(), () => Busy);
+        save = new AsyncRelayCommand(SaveAsync, () => !Busy && found.Count > 0);
+        admin = new RelayCommand(() => session.Ui.RestartAsAdministrator());
+    }
+
+    public ObservableCollection<DeepItem> Items => items;
+
+    public ObservableCollection<DiskInfo> Disks => disks;
+
+    public AsyncRelayCommand PhoneScanCommand => phoneScan;
+
+    public AsyncRelayCommand DiskScanCommand => diskScan;
+
+    public AsyncRelayCommand ImageScanCommand => imageScan;
+
+    public RelayCommand RefreshDisksCommand => refreshDisks;
+
+    public RelayCommand CancelCommand => cancel;
+
+    public AsyncRelayCommand SaveCommand => save;
+
+    public RelayCommand AdminCommand => admin;
+
+    public bool Busy
+    {
+        get => busy;
+        private set
+        {
+            Set(ref busy, value);
+            foreach (var c in (AsyncRelayCommand[])[PhoneScanCommand, DiskScanCommand, ImageScanCommand, SaveCommand])
+            {
+                c.Refresh();
+            }
+
+            CancelCommand.Refresh();
+        }
+    }
+
+    public string Status
+    {
+        get => status;
+        set => Set(ref status, value);
+    }
+
+    public string SourceText => session.Source is { } source ? source.Name : UiStrings.ConnectPhone;
+
+    public bool IsAdmin => OperatingSystem.IsWindows() && new System.Security.Principal.WindowsPrincipal(
+        System.Security.Principal.WindowsIdentity.GetCurrent()).IsInRole(System.Security.Principal.WindowsBuiltInRole.Administrator);
+
+    public DiskInfo? SelectedDisk
+    {
+        get => selectedDisk;
+        set
+        {
+            Set(ref selectedDisk, value);
+            DiskScanCommand.Refresh();
+        }
+    }
+
+    /// <summary>Lists only items known to be missing from the phone.</summary>
+    public bool OnlyDeleted
+    {
+        get => onlyDeleted;
+        set
+        {
+            Set(ref onlyDeleted, value);
+            Refilter();
+        }
+    }
+
+    public bool Compared => found.Any(static d => d.NotOnPhone is not null);
+
+    public IReadOnlyList<string> Sources => sources;
+
+    /// <summary>Which source of results is showing — "Phone" drops anything carved off a drive or image.</summary>
+    public string SourceFilter
+    {
+        get => sourceFilter;
+        set
+        {
+            Set(ref sourceFilter, value);
+            Refilter();
+        }
+    }
+
+    private bool MatchesSource(DeepItem item)
+    {
+        var filter = SourceFilter;
+        bool matches;
+        if (filter == "Phone")
+        {
+            matches = item.Source == DeepSource.Phone;
+        }
+        else if (filter == "Disk image")
+        {
+            matches = item.Source == DeepSource.DiskImage;
+        }
+        else if (filter == UiStrings.RawDeviceNodes)
+        {
+            matches = item.Source == DeepSource.RawDevice;
+        }
+        else if (filter == UiStrings.Compare)
+        {
+            matches = item.Source == DeepSource.Backup;
+        }
+        else
+        {
+            matches = true;
+        }
+
+        return matches;
+    }
+
+    public bool ShowPhotos
+    {
+        get => showPhotos;
+        set
+        {
+            Set(ref showPhotos, value);
+            Refilter();
+        }
+    }
+
+    public bool ShowVideos
+    {
+        get => showVideos;
+        set
+        {
+            Set(ref showVideos, value);
+            Refilter();
+        }
+    }
+
+    /// <summary>Sector-carved raw data is a soup of thumbnails and fragments; hidden by default.</summary>
+    public bool HideSmall
+    {
+        get => hideSmall;
+        set
+        {
+            Set(ref hideSmall, value);
+            Refilter();
+        }
+    }
+
+    public string Summary
+    {
+        get => summary;
+        private set => summary = value;
+    }
+
+    public DeepItem? Selected
+    {
+        get => selected;
+        set
+        {
+            Set(ref selected, value);
+            _ = PreviewAsync();
+        }
+    }
+
+    public string? PreviewImage
+    {
+        get => previewImage;
+        private set => Set(ref previewImage, value);
+    }
+
+    public void Refresh()
+    {
+        OnPropertyChanged(nameof(SourceText));
+        OnPropertyChanged(nameof(IsAdmin));
+        PhoneScanCommand.Refresh();
+        if (Disks.Count == 0)
+        {
+            RefreshDisks();
+        }
+    }
+
+    /// <summary>Lists the physical drives on the machine, leaving out the system drive.</summary>
+    private void RefreshDisks()
+    {
+        Disks.Clear();
+        try
+        {
+            foreach (var d in RawDiskStream.ListDisks().Where(static d => !d.IsSystem))
+            {
+                Disks.Add(d);
+            }
+        }
+        catch (Exception h) when (h is IOException or InvalidOperationException or System.ComponentModel.Win32Exception or JsonException)
+        {
+            Status = UiStrings.Couldnot_enumerate_drives__k19886d + h.Message;
+        }
+
+        SelectedDisk = Disks.FirstOrDefault(static d => d.Removable) ?? Disks.FirstOrDefault();
+    }
+
+    private void Refilter()
+    {
+        Items.Clear();
+        foreach (var d in found.Where(IsShown).Take(50_000))
+        {
+            Items.Add(d);
+        }
+
+        var photos = found.Count(static d => d.IsPhoto);
+        var videos = found.Count - photos;
+        var small = found.Count(static d => d.Small);
+        var deleted = found.Count(d => d.NotOnPhone == true && d.Source == DeepSource.Phone && (!HideSmall || !d.Small));
+        Summary = found.Count == 0
+            ? string.Empty
+            : $"{photos:N0} photos, {videos:N0} videos{(Compared ? $" · {deleted:N0} deleted from the phone" : string.Empty)} · {small:N0} small fragments{(HideSmall ? " hidden" : " shown")} · {Items.Count:N0} shown";
+        OnPropertyChanged(nameof(Summary));
+        OnPropertyChanged(nameof(Compared));
+        SaveCommand.Refresh();
+    }
+
+    private async Task RunAsync(Func<IProgress<string>, CancellationToken, DeepScanResult> scan, Stream? disk)
+    {
+        scanStream?.Dispose();
+        scanStream = disk;
+        found = [];
+        Refilter();
+        Busy = true;
+        cancellation = new CancellationTokenSource();
+        var progress = new Progress<string>(k => Status = k);
+        var caseFolder = session.EnsureCase();
+        try
+        {
+            var token = cancellation.Token;
+            var result = await Task.Run(() => scan(progress, token));
+            found = result.Items.OrderBy(static d => d.Source).ThenByDescending(static d => (long)d.Media.Width * d.Media.Height).ThenByDescending(static d => d.Size).ToList();
+            caseFolder.Log.Info(UiStrings.Deep, $"{Status}{UiStrings.__k287c4}{result.FilesExamined:N0}{UiStrings.files____ed075}{result.BytesScanned:N0} {UiStrings.bytes}");
+            session.Note(Status);
+        }
+        catch (OperationCanceledException)
+        {
+            Status = UiStrings.Stopped;
+        }
+        catch (Exception r) when (r is IOException or UnauthorizedAccessException or InvalidOperationException)
+        {
+            Status = UiStrings.Scan_failed_ + r.Message;
+            caseFolder.Log.Error(UiStrings.Deep, r.Message);
+        }
+        finally
+        {
+            Busy = false;
+            cancellation = null;
+            Refilter();
+        }
+    }
+
+    private async Task PhoneScanAsync()
+    {
+        var source = session.Source!;
+        var working = Path.Combine(session.EnsureCase().Working, UiStrings.deepscan);
+        var hasher = session.Hasher;
+        var files = session.Result?.Files;
+        await RunAsync((progress, token) =>
+        {
+            var result = DeepScan.ScanPhone(source, working, progress, token, hasher);
+            if (hasher is not null && result.Items.Any(static d => d.Fingerprint.HasValue))
+            {
+                var onPhone = (files ?? PhoneFiles.Scan(source, null, token))
+                    .Where(static f => f.Category == FileCategory.Photo && f.State != FileState.Deleted && !(f.File.Size > 64L * 1024 * 1024))
+                    .Select(static f => f.File)
+                    .ToList();
+                progress.Report($"Comparing {result.Items.Count(static d => d.Fingerprint.HasValue):N0} carved photos with {onPhone.Count:N0} photos on the phone…");
+                DeepScan.MarkDeleted(result.Items, source, onPhone, hasher, progress, token, 10);
+            }
+
+            return result;
+        }, null);
+
+        if (Compared)
+        {
+            OnlyDeleted = true;
+        }
+
+        if (found.Any(static d => d.Source == DeepSource.Phone))
+        {
+            SourceFilter = "Phone";
+        }
+    }
+
+    private async Task DiskScanAsync()
+    {
+        var h = SelectedDisk!;
+        if (!IsAdmin)
+        {
+            session.Ui.Inform(UiStrings.Administrator_required, UiStrings.Dumping_a_physical_drive_needs_administra);
+            return;
+        }
+
+        Stream disk;
+        try
+        {
+            disk = RawDiskStream.OpenDisk(h.Number, h.Size);
+        }
+        catch (UnauthorizedAccessException p)
+        {
+            Status = p.Message;
+            return;
+        }
+
+        session.EnsureCase().Log.Info(UiStrings.Deep, UiStrings.Scanning__k22d1b2 + h.Display);
+        await RunAsync((j, k) => DeepScan.ScanDisk(disk, h.Model, j, k), disk);
+    }
+
+    private async Task ImageScanAsync()
+    {
+        var h = session.Ui.PickFile(UiStrings.Deep_scan_image, UiStrings.Image_ + DeepScan.ImageFilter + UiStrings._All_file_s__07f361);
+        if (h is null)
+        {
+            return;
+        }
+
+        var stream = RawDiskStream.OpenImage(h);
+        session.EnsureCase().Log.Info(UiStrings.Deep, UiStrings.Scanning___5cc69a + h);
+        await RunAsync((j, k) => DeepScan.ScanDisk(stream, Path.GetFileName(h), j, k), stream);
+    }
+
+    /// <summary>
+    /// Shows the photo under the cursor, writing the item out to a working folder first when it has
+    /// not been written there yet.
+    /// </summary>
+    private async Task PreviewAsync()
+    {
+        PreviewImage = null;
+        var f = Selected;
+        if (f is null || !f.IsPhoto || Busy)
+        {
+            return;
+        }
+
+        var folder = Path.Combine(session.EnsureCase().Working, "previews", "item_" + f.Hash.Substring(0, 12));
+        var source = session.Source;
+        var disk = scanStream;
+        var path = await Task.Run(() =>
+        {
+            if (!Directory.Exists(folder) || Directory.GetFiles(folder, "*", SearchOption.AllDirectories).Length == 0)
+            {
+                DeepScan.Save(new[] { f }, folder, source, disk);
+            }
+
+            if (!Directory.Exists(folder))
+            {
+                return null;
+            }
+
+            return Directory.GetFiles(folder, "*", SearchOption.AllDirectories).FirstOrDefault();
+        });
+        if (Selected == f && path is not null && f.Media.Extension is ".jpg" or ".jpeg" or ".png" or ".bmp")
+        {
+            PreviewImage = path;
+        }
+    }
+
+    public void Dispose() => scanStream?.Dispose();
+
+    private async Task SaveAsync()
+    {
+        if (!session.License.Allows(Feature.DeepScan))
+        {
+            session.Ui.Inform(UiStrings.deep_scan, LicenseManager.Explain(Feature.DeepScan));
+            return;
+        }
+
+        List<DeepItem> items = Items.ToList();
+        var h = session.EnsureCase();
+        var j = Path.Combine(h.Recovered, UiStrings.deleted_ + DateTime.Now.ToString(UiStrings.yyyyMMdd_HHmmss));
+        Busy = true;
+        Status = $"{UiStrings.Saving}{items.Count:N0}{UiStrings.__k3e735}";
+        var source = session.Source;
+        Stream? disk = scanStream;
+        try
+        {
+            var (saved, failed) = await Task.Run(() => DeepScan.Save(items, j, source, disk));
+            Status = $"{UiStrings.Wrote_}{saved:N0} {UiStrings.Item_to_2}{j}{(failed > 0 ? $" · {UiStrings.failed_} {failed}" : string.Empty)}";
+            h.Log.Info(UiStrings.Deep, Status);
+            session.Ui.OpenPath(j);
+        }
+        finally
+        {
+            Busy = false;
+        }
+    }
+
+    private bool IsShown(DeepItem item)
+    {
+        return (item.IsPhoto ? ShowPhotos : ShowVideos)
+            && (!HideSmall || !item.Small)
+            && (!OnlyDeleted || item.NotOnPhone == true)
+            && MatchesSource(item);
+    }
+}

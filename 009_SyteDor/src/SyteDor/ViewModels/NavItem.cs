@@ -1,0 +1,3 @@
+namespace SyteDor.UI.ViewModels;
+
+public sealed record NavItem(string Key, string Title, string Glyph);

@@ -1,0 +1,25 @@
+using System.Text;
+
+namespace SyteDor.WhatsApp.Sqlite;
+
+public readonly record struct SqlValue(
+    object? Value,
+    int SerialType)
+{
+    public override string ToString() =>
+        Value switch
+        {
+            null => "NULL",
+            byte[] blob => $"[BLOB: {blob.Length} bytes]",
+            _ => Value.ToString() ?? "null",
+        };
+
+    private bool PrintMembers(StringBuilder builder)
+    {
+        builder.Append("Value = ");
+        builder.Append(Value);
+        builder.Append(", SerialType = ");
+        builder.Append(SerialType);
+        return true;
+    }
+}
