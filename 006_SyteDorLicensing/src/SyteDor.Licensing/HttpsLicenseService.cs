@@ -38,7 +38,7 @@ public sealed class HttpsLicenseService : ILicenseService
     private readonly Uri?       _pingUrl;
     private readonly Uri?       _deactivateUrl;
 
-    public HttpsLicenseService(HttpClient http, string? endpoint)
+    public HttpsLicenseService(HttpClient http, string? endpoint = null)
     {
         _http = http;
         if (string.IsNullOrWhiteSpace(endpoint)) endpoint = DefaultActivationUrl;
@@ -60,7 +60,7 @@ public sealed class HttpsLicenseService : ILicenseService
         => System.Text.RegularExpressions.Regex.IsMatch(s.Trim(), @"^[0-9a-fA-F]{8}-(?:[0-9a-fA-F]{4}-){3}[0-9a-fA-F]{12}$");
 
     private static Request CreateRequest(string purchaseCode, string machineId)
-        => new Request(purchaseCode.Trim().ToUpperInvariant(), machineId, LicenseVerifier.Product, Branding.Version);
+        => new Request(purchaseCode.Trim().ToUpperInvariant(), machineId, LicenseKey.ProductCode, Branding.Version);
 
     public async Task<OnlineActivationResult> ActivateAsync(string purchaseCode, string machineId, CancellationToken ct)
     {

@@ -8,6 +8,14 @@ public enum MessageOrigin
     Unknown,
     Me,
     Contact,
+    /// <summary>A row of the live message table.</summary>
+    Live,
+    /// <summary>Carved from free space, free pages or older WAL pages of the database.</summary>
+    DeletedRecord,
+    /// <summary>Found in an older backup but gone from the newest source.</summary>
+    BackupDeleted,
+    /// <summary>The notice left by "delete for everyone".</summary>
+    RevokedForEveryone,
 }
 
 /// <summary>

@@ -1,4 +1,3 @@
-using SyteDor.WhatsApp.Models;
 using SyteDor.WhatsApp.Sqlite;
 
 namespace SyteDor.WhatsApp;

@@ -4,6 +4,7 @@ public sealed record EvidenceEntry(long Sequence, DateTime TimeUtc, EvidenceLeve
 public sealed class EvidenceLog {
  readonly string? path, decodedPath; const string Genesis="SYTEDOR-EVIDENCE-LOG-V1"; readonly List<EvidenceEntry> items=new();
  readonly object gate=new(); string last=Genesis;
+ public const string System="System",Intake="Intake",Agent="Agent";
  public event Action<EvidenceEntry>? Written;
  public EvidenceLog(){}
  public EvidenceLog(string folder){Directory.CreateDirectory(folder);path=Path.Combine(folder,"evidence.jsonl");decodedPath=Path.Combine(folder,"evidence-log.txt");if(File.Exists(path))foreach(var e in Parse(path)){items.Add(e);last=e.Hash;} }
