@@ -220,7 +220,7 @@ public byte[] ReadHead(PhoneFile file, int max);
 /// /storage/emulated/0) y referencia INTERNA de la fuente (que en montaje es la carpeta local). Definir que es
 /// "mi carpeta" de escritura esta repetido en cada front; este es el unico lugar (UX-1). Las de almacenamiento
 /// de usuario (no /storage/emulated/0/DCIM sino lo que haya detras), no las abstractas FS_Roots.root de FlashTool.</summary>
-public IReadOnlyList<(string Path, string Ref)> StorageRoots();
+public IReadOnlyList<(string Name, string Folder)> StorageRoots();
 /// <summary>Lee varios ficheros RECICLANDO la conexion (UX-2): el listado no le basta a un asistente para decidir
 /// que traer, porque hay que mirar los bytes -cabecera y trailer- y eso, en USB, se hace leyendo todo el fichero.
 /// Cada <paramref name="consume"/> recibe un flujo cuya longitud se da por adelantado (el protocolo lo exige) y

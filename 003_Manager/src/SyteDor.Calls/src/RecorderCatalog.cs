@@ -59,7 +59,7 @@ public static class RecorderCatalog
     /// <summary>the name with its trash prefix removed.</summary>
     public static string OriginalName(string name)
     {
-        var m = Regex.Match(name, @"^((?:.+?)(?:_\.ded_|_))(.+)$", RegexOptions.IgnoreCase);
+        var m = Regex.Match(name, @"^\.(trashed|pending)-\d+-(.+)$", RegexOptions.IgnoreCase);
         return m.Success ? m.Groups[2].Value : name;
     }
 }

@@ -12,7 +12,7 @@ public sealed record CallRecording
 	/// <summary>True when found in a call-only location or in a folder whose path says "call".</summary>
 	public bool CallFolder { get; init; }
 
-	public RecordingState State { get; init; } = RecordingState.Ok;
+	public RecordingState State { get; init; } = RecordingState.Present;
 
 	/// <summary>From the file name.</summary>
 	public ParsedCallName Parsed { get; init; } = new(null, null, null, "unparsed");

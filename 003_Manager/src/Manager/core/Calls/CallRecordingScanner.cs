@@ -38,7 +38,7 @@ public sealed class CallRecordingScanner(IPhoneSource src)
 					File = f,
 					Brand = l.Brand,
 					CallFolder = l.CallsOnly || f.Folder.Contains("call", StringComparison.OrdinalIgnoreCase),
-					State = trashed ? RecordingState.Deleted : audio is { Valid: false } ? RecordingState.Corrupt : RecordingState.Ok,
+					State = trashed ? RecordingState.InRecycleBin : audio is { Valid: false } ? RecordingState.Damaged : RecordingState.Present,
 					Parsed = CallFileName.Parse(f.Name),
 					Audio = audio
 				};
