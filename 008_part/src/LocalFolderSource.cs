@@ -40,12 +40,15 @@ public sealed class LocalFolderSource : IPhoneSource
     {
         var local = Map(folder);
         if (!Directory.Exists(local)) yield break;
-        var prefix = folder.Replace('\\', '/').TrimEnd('/');
         foreach (var path in Directory.EnumerateFiles(local, "*", SearchOption.AllDirectories))
         {
             ct.ThrowIfCancellationRequested();
+            // One path per file, whichever alias asked: /data/... for app data, /sdcard/... for the rest.
+            var relative = Path.GetRelativePath(_root, path).Replace('\\', '/');
+            bool appData = relative.StartsWith("data/", StringComparison.Ordinal);
+            if (appData && local == _root) continue;            // listing the storage root leaves the app data out
             var info = new FileInfo(path);
-            yield return new PhoneFile(prefix + "/" + Path.GetRelativePath(local, path).Replace('\\', '/'), info.Length, info.LastWriteTime);
+            yield return new PhoneFile((appData ? "/" : "/sdcard/") + relative, info.Length, info.LastWriteTime);
         }
     }
 

@@ -37,9 +37,9 @@ public sealed class ScanResult
     public List<string> Limits { get; } = [];
 
     public int DeletedMessages => Messages.Count(static m =>
-        m.Origin is MessageOrigin.ActiveDeleted
+        m.Origin is MessageOrigin.DeletedRecord
                  or MessageOrigin.BackupDeleted);
 
     public int RevokedMessages => Messages.Count(static m =>
-        m.Origin is MessageOrigin.Revoked);
+        m.Origin is MessageOrigin.RevokedForEveryone);
 }

@@ -7,17 +7,21 @@ public enum DeepSource
     Gallery,
     Messaging,
     OtherApp,
-    MemoryCard
+    MemoryCard,
+    DiskImage,
+    RawDevice,
+    Backup
 }
 
 public enum DeepOrigin
 {
     CacheCopy,
     Embedded,
-    FreeSpace
+    FreeSpace,
+    Database
 }
 
 public interface IPictureHasher
 {
-    (ulong, ulong)? Hash(Stream picture);
+    (ulong Global, ulong Crop)? Hash(Stream picture);
 }

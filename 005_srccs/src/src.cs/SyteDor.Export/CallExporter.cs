@@ -23,7 +23,7 @@ public static class CallExporter
             w.WriteLine(string.Join(";", new[] {
                 r.When?.ToString("yyyy-MM-dd HH:mm:ss") ?? "", r.Parsed.Number ?? "", r.Parsed.Contact ?? "", r.Brand, r.DisplayName,
                 r.File.Path, r.File.Size.ToString(), r.Audio?.DurationText ?? "", r.Audio is { } a ? a.Container + " · " + a.Codec : "",
-                r.State switch { RecordingState.Abnormal => "ANOMALOUS", RecordingState.Corrupt => "corrupt", _ => "playable" }, r.Audio?.Problem ?? "" }
+                r.State switch { RecordingState.InRecycleBin => "ANOMALOUS", RecordingState.Damaged => "corrupt", _ => "playable" }, r.Audio?.Problem ?? "" }
                 .Select(CsvText.Cell)));
     }
 

@@ -16,7 +16,7 @@ public static class FileExporter
             ct.ThrowIfCancellationRequested();
             var parts = f.File.Folder.Trim('/').Split('/', StringSplitOptions.RemoveEmptyEntries).Skip(1)
                 .Select(PathSafety.SanitizeFileName).ToArray();
-            var dest = PathSafety.UniquePath(Path.Combine(Path.Combine([folder, f.State == FileState.Intact ? f.Category + "" : f.State == FileState.FromJournal ? "_FromJournal" : "_Deleted", .. parts]), PathSafety.SanitizeFileName(f.DisplayName)));
+            var dest = PathSafety.UniquePath(Path.Combine(Path.Combine([folder, f.State == FileState.Present ? f.Category + "" : f.State == FileState.Thumbnail ? "_FromJournal" : "_Deleted", .. parts]), PathSafety.SanitizeFileName(f.DisplayName)));
             progress?.Report(f.DisplayName);
             if (src.CopyTo(f.File, dest, ct)) ok++; else skip++;
         }

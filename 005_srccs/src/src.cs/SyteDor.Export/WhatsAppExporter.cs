@@ -11,10 +11,10 @@ public static class WhatsAppExporter
 {
     public static string OriginLabel(MessageOrigin o) => o switch
     {
-        MessageOrigin.Database => "",
-        MessageOrigin.FileLastSeen => "✱ L",
-        MessageOrigin.DeletedPage => "🗑",
-        MessageOrigin.Revoked => "✖ D",
+        MessageOrigin.Live => "",
+        MessageOrigin.BackupDeleted => "✱ L",
+        MessageOrigin.DeletedRecord => "🗑",
+        MessageOrigin.RevokedForEveryone => "✖ D",
         _ => o.ToString(),
     };
 
@@ -43,12 +43,12 @@ public static class WhatsAppExporter
         for (int i = 0; i < chats.Count; i++)
         {
             var (key, list) = chats[i];
-            int recovered = list.Count(d => d.Origin != MessageOrigin.Database);
+            int recovered = list.Count(d => d.Origin != MessageOrigin.Live);
             sb.Append($"<a href='#c{i}' id='t{i}'>{(i == 0 ? "● " : "")}{A(key.ChatName)}</a><span class='p'>{list.Count} messages" +
                       $"{(recovered > 0 ? $" ({recovered} restored)" : "")}</span>");
         }
         sb.Append("<div class='legend'>Sources: " +
-                  "<span class='origin'>✱ L A</span>Active part of the WhatsApp database &nbsp; · &nbsp; " +
+                  "<span class='origin'>✱ L</span>Only in an older backup, gone from the newest database &nbsp; · &nbsp; " +
                   "<span class='origin'>▸</span>Database media cell &nbsp; · &nbsp; " +
                   "<span class='origin'>🗑</span>Restored from deleted database space &nbsp; · &nbsp; " +
                   "<span class='origin'>✖ D</span>Deleted notice<br>" +
@@ -62,18 +62,18 @@ public static class WhatsAppExporter
             foreach (var m in list)
             {
                 string cls = "msg" + (m.FromMe ? " mine" : "")
-                    + (m.Origin is MessageOrigin.DeletedPage or MessageOrigin.Revoked ? " om" : m.Origin == MessageOrigin.FileLastSeen ? " or" : "");
-                sb.Append($"<div class='{cls}' data-r='{(m.Origin != MessageOrigin.Database ? 1 : 0)}'>");
+                    + (m.Origin is MessageOrigin.DeletedRecord or MessageOrigin.RevokedForEveryone ? " om" : m.Origin == MessageOrigin.BackupDeleted ? " or" : "");
+                sb.Append($"<div class='{cls}' data-r='{(m.Origin != MessageOrigin.Live ? 1 : 0)}'>");
                 if (OriginLabel(m.Origin) is { Length: > 0 } origin)
                     sb.Append($"<div class='who'>{A(origin)}{(m.Confidence != "Obvious" ? " · " + A(m.Confidence) : "")}</div>");
                 if (!m.FromMe && m.SenderJid is not null && key.ChatJid.EndsWith("@s.whatsapp.net"))
                     sb.Append($"<div class='sender'>from {A(m.SenderJid)}</div>");
                 if (!string.IsNullOrEmpty(m.Text)) sb.Append($"<div class='t'>{A(m.Text).Replace("\n", "<br>")}</div>");
-                else if (m.Origin == MessageOrigin.Revoked) sb.Append("<div class='t ghost'>(contenuto revocato e non piú disponibile)</div>");
+                else if (m.Origin == MessageOrigin.RevokedForEveryone) sb.Append("<div class='t ghost'>(contenuto revocato e non piú disponibile)</div>");
                 if (m.MediaPath is not null || m.Type is 1 or 2 or 3 or 9 or 13 or 20)
                     sb.Append($"<div class='med'>[{A(m.TypeText)}] {A(m.MediaPath)}</div>");
                 sb.Append($"<div class='when'>{m.Time:yyyy-MM-dd HH:mm:ss}" +
-                          $"{(m.Note is not null && m.Origin != MessageOrigin.Database ? " · " + A(m.Note) : "")}</div></div>");
+                          $"{(m.Note is not null && m.Origin != MessageOrigin.Live ? " · " + A(m.Note) : "")}</div></div>");
             }
             sb.Append("</div>");
         }
