@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using SyteDor.Core;
+using SyteDor.Core.i18n;
 
 namespace SyteDor.UI.ViewModels;
 

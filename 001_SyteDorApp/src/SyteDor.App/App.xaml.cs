@@ -323,8 +323,8 @@ public sealed class RecordingStateConverter : IValueConverter
     public object Convert(object value, Type t, object p, CultureInfo c) => value is RecordingState state
         ? state switch
         {
-            RecordingState.Recording => AuditKeys.RecStateRecording,
-            RecordingState.Interrupted => AuditKeys.RecStateResume,
+            RecordingState.Present => AuditKeys.RecStateRecording,
+            RecordingState.Damaged => AuditKeys.RecStateResume,
             _ => AuditKeys.RecStateIdle
         }
         : AuditKeys.RecStateIdle;

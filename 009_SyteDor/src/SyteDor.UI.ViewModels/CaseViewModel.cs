@@ -3,6 +3,7 @@ using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
 using SyteDor.Core;
+using SyteDor.Core.i18n;
 using SyteDor.Reports;
 
 namespace SyteDor.UI.ViewModels;

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using SyteDor.Core;
+using SyteDor.Core.i18n;
 using SyteDor.Core.Safety;
 using SyteDor.Calls;
 using SyteDor.Export;
@@ -44,7 +45,7 @@ public sealed class SaveViewModel : ObservableObject, IRefreshable
     public string Status { get => status; set => Set(ref status, value); }
 
     public string LastFolder { get; private set; }
-    public bool Licensed => session.License.Allows(Feature.Export);
+    public bool Licensed => session.License.Allows(Feature.ExportFiles);
 
     public AsyncRelayCommand SaveCommand { get; }
     public RelayCommand OpenCommand { get; }
@@ -69,9 +70,9 @@ public sealed class SaveViewModel : ObservableObject, IRefreshable
         if (result == null || source == null)
             return;
 
-        if (!session.License.Allows(Feature.Export))
+        if (!session.License.Allows(Feature.ExportFiles))
         {
-            session.Ui.Inform(Strings.Activated, LicenseManager.Explain(Feature.Export));
+            session.Ui.Inform(Strings.Activated, LicenseManager.Explain(Feature.ExportFiles));
             return;
         }
 
@@ -112,7 +113,7 @@ public sealed class SaveViewModel : ObservableObject, IRefreshable
 
             var files = result.Files.Where(f => (!deletedOnly || f.State != FileState.Present) && (f.Category switch
             {
-                FileCategory.Image => copyPhotos,
+                FileCategory.Photo => copyPhotos,
                 FileCategory.Video => copyVideos,
                 _ => copyAudio
             }))

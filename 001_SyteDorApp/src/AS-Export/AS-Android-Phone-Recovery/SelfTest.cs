@@ -16,7 +16,7 @@ public static class SelfTest
         var s = shell.Session;
         try
         {
-            var serial = App.A(args, ag.al.v());
+            var serial = App.Arg(args, ag.al.v());
             var dev = serial != null ? s.Adb : null;
             if (serial != null && dev != null)
             {
@@ -37,13 +37,13 @@ public static class SelfTest
                 System.Windows.Application.Current.Shutdown();
                 return;
             }
-            var folder = App.A(args, ag.al.Z());
+            var folder = App.Arg(args, ag.al.Z());
             if (folder != null)
             {
                 s.Source = new LocalFolderSource(folder, null);
                 shell.Navigate(ag.al.z());
                 var scan = (ScanViewModel)shell.Current;
-                var key = App.A(args, ag.al.aA());
+                var key = App.Arg(args, ag.al.aA());
                 if (key != null) scan.BackupKey = key;
                 await scan.StartCommand.ExecuteAsync();
             }

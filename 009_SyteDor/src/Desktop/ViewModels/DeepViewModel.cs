@@ -138,7 +138,7 @@ public sealed class DeepViewModel : ObservableObject, IRefreshable, IDisposable
         bool matches;
         if (filter == "Phone")
         {
-            matches = item.Source == DeepSource.Phone;
+            matches = item.Source <= DeepSource.MemoryCard;
         }
         else if (filter == "Disk image")
         {
@@ -254,7 +254,7 @@ public sealed class DeepViewModel : ObservableObject, IRefreshable, IDisposable
         var photos = found.Count(static d => d.IsPhoto);
         var videos = found.Count - photos;
         var small = found.Count(static d => d.Small);
-        var deleted = found.Count(d => d.NotOnPhone == true && d.Source == DeepSource.Phone && (!HideSmall || !d.Small));
+        var deleted = found.Count(d => d.NotOnPhone == true && d.Source <= DeepSource.MemoryCard && (!HideSmall || !d.Small));
         Summary = found.Count == 0
             ? string.Empty
             : $"{photos:N0} photos, {videos:N0} videos{(Compared ? $" · {deleted:N0} deleted from the phone" : string.Empty)} · {small:N0} small fragments{(HideSmall ? " hidden" : " shown")} · {Items.Count:N0} shown";
@@ -310,7 +310,7 @@ public sealed class DeepViewModel : ObservableObject, IRefreshable, IDisposable
             if (hasher is not null && result.Items.Any(static d => d.Fingerprint.HasValue))
             {
                 var onPhone = (files ?? PhoneFiles.Scan(source, null, token))
-                    .Where(static f => f.Category == FileCategory.Photo && f.State != FileState.Deleted && !(f.File.Size > 64L * 1024 * 1024))
+                    .Where(static f => f.Category == FileCategory.Photo && f.State != FileState.RecycleBin && !(f.File.Size > 64L * 1024 * 1024))
                     .Select(static f => f.File)
                     .ToList();
                 progress.Report($"Comparing {result.Items.Count(static d => d.Fingerprint.HasValue):N0} carved photos with {onPhone.Count:N0} photos on the phone…");
@@ -325,7 +325,7 @@ public sealed class DeepViewModel : ObservableObject, IRefreshable, IDisposable
             OnlyDeleted = true;
         }
 
-        if (found.Any(static d => d.Source == DeepSource.Phone))
+        if (found.Any(static d => d.Source <= DeepSource.MemoryCard))
         {
             SourceFilter = "Phone";
         }

@@ -85,7 +85,7 @@ public sealed class FilesViewModel : ObservableObject, IRefreshable
             Set(ref selected, value);
             PreviewPath = null;
             PreviewCommand.Refresh();
-            if (value?.Category == FileCategory.Image)
+            if (value?.Category == FileCategory.Photo)
             {
                 PreviewCommand.ExecuteAsync();
             }
@@ -117,7 +117,7 @@ public sealed class FilesViewModel : ObservableObject, IRefreshable
 
     /// <summary>The preview, but only for the image decoder.</summary>
     public string? PreviewImage =>
-        PreviewPath != null && Selected?.Category == FileCategory.Image &&
+        PreviewPath != null && Selected?.Category == FileCategory.Photo &&
         !PreviewPath.EndsWith(".mp4", StringComparison.OrdinalIgnoreCase) &&
         !PreviewPath.EndsWith(".webp", StringComparison.OrdinalIgnoreCase)
             ? PreviewPath
@@ -154,10 +154,10 @@ public sealed class FilesViewModel : ObservableObject, IRefreshable
             // Counts come from the unfiltered scan, because a tab with a
             // number that changes as you type in the search box teaches the
             // wrong thing about what the numbers mean.
-            int N(FileCategory c) => all.Count(f => f.Category == c && f.State == FileState.Unanalyzed);
-            Summary = text_8dfdb4.R(N(FileCategory.Image)) + text_4fc02c.R(N(FileCategory.Video)) + text_45b6db.R(N(FileCategory.Audio)) + text_f2062b.R(N(FileCategory.Messaging)) +
-                      text_0418e8.R(all.Count(f => f.State == FileState.Analyzed)) +
-                      text_b18aa9.R(all.Count(f => f.State == FileState.Missing)) +
+            int N(FileCategory c) => all.Count(f => f.Category == c && f.State == FileState.Present);
+            Summary = text_8dfdb4.R(N(FileCategory.Photo)) + text_4fc02c.R(N(FileCategory.Video)) + text_45b6db.R(N(FileCategory.Audio)) + text_f2062b.R(N(FileCategory.Document)) +
+                      text_0418e8.R(all.Count(f => f.State == FileState.Thumbnail)) +
+                      text_b18aa9.R(all.Count(f => f.State == FileState.RecycleBin)) +
                       text_5996e3.R(
                           FormatSize(all.Sum(f => f.File.Size)));
         }
@@ -187,18 +187,18 @@ public sealed class FilesViewModel : ObservableObject, IRefreshable
 
         var cat = Category switch
         {
-            var c when c == Text.Str("cat_images") => (FileCategory?)FileCategory.Image,
+            var c when c == Text.Str("cat_images") => (FileCategory?)FileCategory.Photo,
             var c when c == Text.Str("cat_video") => FileCategory.Video,
             var c when c == Text.Str("cat_audio") => FileCategory.Audio,
-            var c when c == Text.Str("cat_messaging") => FileCategory.Messaging,
-            var c when c == Text.Str("cat_other") => FileCategory.Other,
+            var c when c == Text.Str("cat_messaging") => FileCategory.Document,
+            var c when c == Text.Str("cat_other") => FileCategory.Archive,
             _ => null,
         };
         var st = State switch
         {
-            var s when s == Text.Str("state_analyzed") => (FileState?)FileState.Analyzed,
-            var s when s == Text.Str("state_missing") => FileState.Missing,
-            var s when s == Text.Str("state_skipped") => FileState.Unanalyzed,
+            var s when s == Text.Str("state_analyzed") => (FileState?)FileState.Thumbnail,
+            var s when s == Text.Str("state_missing") => FileState.RecycleBin,
+            var s when s == Text.Str("state_skipped") => FileState.Present,
             _ => null
         };
         var filtered = all.Where(f =>

@@ -14,6 +14,11 @@ public sealed class RelayCommand : ICommand
         canExecute = can;
     }
 
+    public RelayCommand(Action run, Func<bool>? can = null)
+        : this(_ => run(), can is null ? null : _ => can())
+    {
+    }
+
     public event EventHandler? CanExecuteChanged;
 
     public bool CanExecute(object? parameter) => canExecute?.Invoke(parameter) ?? true;

@@ -6,6 +6,7 @@ using System.Linq;
 using System.Threading.Tasks;
 
 using SyteDor.Calls;
+using SyteDor.Core.i18n;
 using SyteDor.Core.Safety;
 using SyteDor.Export;
 using SyteDor.Licensing;
@@ -38,7 +39,7 @@ public sealed class MessageRow
       ? Strings.Get("ui.row_hidden_text")
       : (Message.Text ?? (Message.MediaPath is {}
           ? Strings.Get("ui.row_media") + Message.TypeText + Strings.Get("ui.row_media_file") + Path.GetFileName(Message.MediaPath)
-          : Message.Origin == MessageOrigin.Edited
+          : Message.Origin == MessageOrigin.RevokedForEveryone
             ? Strings.Get("ui.row_no_file")
             : Strings.Get("ui.row_media") + Message.TypeText + Strings.Get("ui.row_media_suffix")));
 
@@ -48,14 +49,14 @@ public sealed class MessageRow
   public string Tone =>
     Message.Origin switch
     {
-      MessageOrigin.Deleted => Styles.Tones.Danger,
-      MessageOrigin.Recovered => Styles.Tones.Info,
-      MessageOrigin.Edited => Styles.Tones.Warning,
+      MessageOrigin.DeletedRecord => Styles.Tones.Danger,
+      MessageOrigin.BackupDeleted => Styles.Tones.Info,
+      MessageOrigin.RevokedForEveryone => Styles.Tones.Warning,
       _ => Styles.Tones.Neutral,
     };
 
   public string Note =>
-    Message.Origin == MessageOrigin.Normal
+    Message.Origin == MessageOrigin.Live
       ? Strings.Get("ui.dash")
       : Message.Confidence + Strings.Get("ui.row_trust") + Message.Note;
 }
@@ -100,7 +101,7 @@ public sealed class RecordingsViewModel : ObservableObject, IRefreshable
     }
 
     Summary = session.Result is {}
-      ? $"{items.Count}{Strings.Get("sec_recordings.N")}{items.Count(b => b.State == RecordingState.Good)}{Strings.Get("sec_recordings.intact")}{items.Count(b => b.State == RecordingState.Partial)}{Strings.Get("sec_recordings.partial")}{TimeSpan.FromSeconds(items.Sum(b => b.Audio?.DurationSeconds ?? 0)).ToString(Strings.Get("sec_recordings.total"))}"
+      ? $"{items.Count}{Strings.Get("sec_recordings.N")}{items.Count(b => b.State == RecordingState.Present)}{Strings.Get("sec_recordings.intact")}{items.Count(b => b.State == RecordingState.Damaged)}{Strings.Get("sec_recordings.partial")}{TimeSpan.FromSeconds(items.Sum(b => b.Audio?.DurationSeconds ?? 0)).ToString(Strings.Get("sec_recordings.total"))}"
       : Strings.Get("ui.not_extracted");
     OnPropertyChanged(nameof(Summary));
   }
@@ -212,7 +213,7 @@ public sealed class MediaViewModel : ObservableObject, IRefreshable
     }
 
     Summary = session.Result is {}
-      ? $"{items.Count(b => b.Deleted)}{Strings.Get("sec_recordings.intact")}{items.Count(b => b.Kind == Strings.Get("media.kind.image"))}{Strings.Get("sec_media.attached_pics")}{items.Count(b => b.LinkedMessage is not null)}{Strings.Get("sec_media.attached_linked")}"
+      ? $"{items.Count(b => b.Deleted)}{Strings.Get("sec_media.deleted")}{items.Count(b => b.Kind == Strings.Get("media.kind.image"))}{Strings.Get("sec_media.attached_pics")}{items.Count(b => b.LinkedMessage is not null)}{Strings.Get("sec_media.attached_linked")}"
       : Strings.Get("ui.not_extracted");
     OnPropertyChanged(nameof(Summary));
   }

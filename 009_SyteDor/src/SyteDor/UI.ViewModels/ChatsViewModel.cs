@@ -33,7 +33,7 @@ public sealed class ChatsViewModel : ObservableObject, IRefreshable
 
     public string TrialNote => session.License.Status.IsLicensed
         ? ""
-        : $"Demo preview: up to {15} deleted and {5} normal messages per chat are shown on-screen; saved reports and exports stay complete. Unlock the full license to see everything.";
+        : $"Demo preview: up to {5} deleted and {15} normal messages per chat are shown on-screen; saved reports and exports stay complete. Unlock the full license to see everything.";
 
     public void Refresh()
     {
@@ -47,7 +47,7 @@ public sealed class ChatsViewModel : ObservableObject, IRefreshable
         }
         foreach (var g in result.Messages.GroupBy(m => (m.ChatJid, m.ChatName)).OrderByDescending(g => g.Max(m => m.Time ?? System.DateTime.MinValue)))
         {
-            chats.Add(new ChatRow(g.Key.ChatJid, g.Key.ChatName, g.Count(), g.Count(m => m.Origin != MessageOrigin.Current), g.Max(m => m.Time)));
+            chats.Add(new ChatRow(g.Key.ChatJid, g.Key.ChatName, g.Count(), g.Count(m => m.Origin != MessageOrigin.Live), g.Max(m => m.Time)));
         }
         Summary = $"{chats.Count} chats — {result.Messages.Count} messages, {result.DeletedMessages} deleted, {result.RevokedMessages} revoked";
         OnPropertyChanged(nameof(Summary));
@@ -64,9 +64,9 @@ public sealed class ChatsViewModel : ObservableObject, IRefreshable
         int deletedCount = 0, normalCount = 0;
         foreach (var m in result.Messages.Where(m => m.ChatJid == Selected.Jid).OrderBy(m => m.Time ?? System.DateTime.MinValue))
         {
-            if (DeletedOnly && m.Origin == MessageOrigin.Current) continue;
+            if (DeletedOnly && m.Origin == MessageOrigin.Live) continue;
             if (Search.Length > 0 && !(m.Text ?? "").Contains(Search, System.StringComparison.OrdinalIgnoreCase)) continue;
-            bool isDeleted = m.Origin is MessageOrigin.Deleted or MessageOrigin.Revoked;
+            bool isDeleted = m.Origin is MessageOrigin.DeletedRecord or MessageOrigin.RevokedForEveryone;
             bool limited = demo && (isDeleted ? deletedCount >= 5 : normalCount >= 15);
             messages.Add(new MessageRow(m, limited));
             if (isDeleted) deletedCount++;

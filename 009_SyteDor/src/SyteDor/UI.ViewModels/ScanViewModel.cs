@@ -100,11 +100,11 @@ public sealed class ScanViewModel : ObservableObject, IRefreshable
             foreach (var l in result.Log) vault.Log.Info("Scan", l);
             foreach (var l in result.Limits) vault.Log.Warn("Scan", l);
             session.Result = result;
-            Status = $"Ready — {result.Files.Count(f => f.Category == FileCategory.Image)} images, {result.Files.Count(f => f.Category == FileCategory.Other)} other files, " +
-                     $"{result.Files.Count(f => f.State == FileState.Deleted)} possibly deleted, {result.Messages.Count(m => m.Origin == MessageOrigin.Current)} chat messages, " +
+            Status = $"Ready — {result.Files.Count(f => f.Category == FileCategory.Photo)} images, {result.Files.Count(f => f.Category == FileCategory.Archive)} other files, " +
+                     $"{result.Files.Count(f => f.State == FileState.RecycleBin)} possibly deleted, {result.Messages.Count(m => m.Origin == MessageOrigin.Live)} chat messages, " +
                      $"{result.DeletedMessages} deleted, {result.Recordings.Count} recordings, {result.Calls.Count} calls";
             session.Note(Status);
-            shell.Navigate("Results");
+            shell.Navigate("dashboard");
         }
         catch (OperationCanceledException)
         {

@@ -1,5 +1,6 @@
 using System.Net.Http;
 using System.Threading.Tasks;
+using SyteDor.Core;
 using SyteDor.Licensing;
 
 namespace SyteDor.UI.ViewModels;
@@ -34,7 +35,7 @@ public sealed class LicenseViewModel : ObservableObject, IRefreshable
         ActivateOnlineCommand = new AsyncRelayCommand(ActivateOnlineAsync);
         ActivateKeyCommand = new RelayCommand(ActivateKey);
         CopyIdCommand = new RelayCommand(() => _s.Ui.CopyText(_s.License.MachineId));
-        BuyCommand = new RelayCommand(() => _s.Ui.OpenPath(LoadingPanel.Message));
+        BuyCommand = new RelayCommand(() => _s.Ui.OpenPath(Branding.BuyUrl));
         RemoveCommand = new AsyncRelayCommand(RemoveAsync, () => _s.License.Status.IsLicensed);
         _message = _s.License.Status.Message;
     }
@@ -68,13 +69,15 @@ public sealed class LicenseViewModel : ObservableObject, IRefreshable
     /// site can't be reached the local license is still removed), then forget it here.</summary>
     private async Task RemoveAsync()
     {
-        if (!_s.Ui.Confirm(LoadingPanel.Message, LoadingPanel.Message)) return;
+        if (!_s.Ui.Confirm("Remove licence", "Remove the licence from this computer? The program goes back to TRIAL.")) return;
         bool serverFreed = false;
         string? pc = _s.License.PurchaseCode;
         if (pc != null) serverFreed = await _online.DeactivateAsync(pc, _s.License.MachineId).ConfigureAwait(true);
         bool activated = _s.License.PurchaseCode != null;
         _s.License.Remove();
-        Message = activated && !serverFreed ? LoadingPanel.Message : LoadingPanel.Message;
+        Message = activated && !serverFreed
+            ? "The licence was removed from this computer, but the activation server could not be reached to free its seat."
+            : "The licence was removed from this computer.";
         Refresh();
     }
 
@@ -91,6 +94,6 @@ public sealed class LicenseViewModel : ObservableObject, IRefreshable
     private void DropRevokedLicense()
     {
         _s.License.Remove();
-        Message = LoadingPanel.Message;
+        Message = "The activation server revoked this licence; the program is back to TRIAL.";
     }
 }

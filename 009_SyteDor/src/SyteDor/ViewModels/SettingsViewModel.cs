@@ -23,13 +23,13 @@ public sealed class SettingsViewModel : ObservableObject
     }
 
     public string CasesRoot { get => _s.Settings.CasesRoot; }
-    public string Version { get => LoadingPanel.Message + Branding.Version; }
+    public string Version { get => "Version " + Branding.Version; }
 
     public RelayCommand ChooseCasesRootCommand { get; }
 
     private void Choose()
     {
-        string? f = _s.Ui.PickFolder(LoadingPanel.Message, CasesRoot);
+        string? f = _s.Ui.PickFolder("Choose the folder that holds the cases", CasesRoot);
         if (f != null) { _s.Settings.CasesRoot = f; OnPropertyChanged(nameof(CasesRoot)); }
     }
 }

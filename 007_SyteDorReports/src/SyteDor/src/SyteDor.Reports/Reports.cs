@@ -18,8 +18,8 @@ public static class ScanReport
         var s = new StringBuilder();
         var di = r.Device;
         s.Append(Strings.CssVars);
-        s.Append($"<header><h1>{E(Branding.Product)}</h1><p class=\"muted\">{E(Strings.SubtitleReport)} · " +
-                 $"{E(Branding.Name)} · {E(Branding.Company)} · {E(Strings.SiteUrl)}</p></header>");
+        s.Append($"<header><h1>{E(Branding.ProductName)}</h1><p class=\"muted\">{E(Strings.SubtitleReport)} · " +
+                 $"{E(Branding.RecoveryBrand)} · {E(Branding.Company)} · {E(Strings.SiteUrl)}</p></header>");
         s.Append("<table class=\"info\">");
         Row(Strings.Case, c.Info.CaseId); Row(Strings.Client, c.Info.CustomerName); Row(Strings.Phone, c.Info.PhoneNumber);
         Row(Strings.Device, di.Display.Length > 0 ? di.Display : (c.Info.DeviceBrand + " " + c.Info.DeviceModel).Trim());
@@ -28,14 +28,14 @@ public static class ScanReport
         Row(Strings.RowLicense, $"{Strings.Version} {Branding.Version} · {license.EditionName}");
         s.Append("</table>");
         s.Append($"<div class=\"grid\">");
-        Card(Strings.ReportMessages, r.Messages.Count(d => d.Origin == MessageOrigin.Received).ToString(Strings.FmtNumber),
+        Card(Strings.ReportMessages, r.Messages.Count(d => d.Origin == MessageOrigin.Live).ToString(Strings.FmtNumber),
              $"{r.Chats.Count} {Strings.FChats}");
         Card(Strings.ReportDeleted, r.DeletedMessages.ToString(Strings.FmtNumber),
-             $"{r.Messages.Count(d=>d.Origin==MessageOrigin.DeletedText)} / {r.Messages.Count(d=>d.Origin==MessageOrigin.DeletedMedia)} {Strings.FTextAndFilesRecovered}",
+             $"{r.Messages.Count(d=>d.Origin==MessageOrigin.DeletedRecord)} / {r.Messages.Count(d=>d.Origin==MessageOrigin.BackupDeleted)} {Strings.FTextAndFilesRecovered}",
              r.DeletedMessages > 0 ? "warn" : "");
         Card(Strings.ReportRevokedNotices, r.RevokedMessages.ToString(Strings.FmtNumber), Strings.FPlaceholderOnly);
         Card(Strings.ReportCallRecordings, r.Recordings.Count.ToString(Strings.FmtNumber),
-             $"{r.Recordings.Count(d=>d.State==RecordingState.Found)} {Strings.RecordingFound} / {r.Recordings.Count(d=>d.State==RecordingState.Inaccessible)} {Strings.FInaccessible}");
+             $"{r.Recordings.Count(d=>d.State==RecordingState.Present)} {Strings.RecordingFound} / {r.Recordings.Count(d=>d.State==RecordingState.Damaged)} {Strings.FInaccessible}");
         Card(Strings.ReportCallsInDb, r.Calls.Count.ToString(Strings.FmtNumber), $"{r.Calls.Count(d=>d.Deleted)} {Strings.FDeletedInDb}");
         Card(Strings.ReportRawFiles, r.Media.Count.ToString(Strings.FmtNumber),
              $"{r.Media.Count(d=>d.Deleted)} {Strings.FDeletedFromDb} / {r.Media.Count(d => d.Kind == Strings.KFile)} {Strings.KFile}");
@@ -46,7 +46,7 @@ public static class ScanReport
             foreach (var m in r.Limits) s.Append($"<li>{E(m)}</li>");
             s.Append("</ul>");
         }
-        var topChats = r.Messages.GroupBy(d => d.ChatName).Select(x => (Chat: x.Key, N: x.Count(), Del: x.Count(d => d.Origin is MessageOrigin.DeletedText or MessageOrigin.DeletedMedia), Notices: x.Count(d => d.Origin == MessageOrigin.RevokedNotice)))
+        var topChats = r.Messages.GroupBy(d => d.ChatName).Select(x => (Chat: x.Key, N: x.Count(), Del: x.Count(d => d.Origin is MessageOrigin.DeletedRecord or MessageOrigin.BackupDeleted), Notices: x.Count(d => d.Origin == MessageOrigin.RevokedForEveryone)))
                         .OrderByDescending(x => x.Del).ThenByDescending(x => x.N).Take(40).ToList();
         if (topChats.Count > 0)
         {
@@ -59,8 +59,8 @@ public static class ScanReport
             s.Append($"<h2>{Strings.RecordingsFound}</h2><table><tr><th>{Strings.CWhen}</th><th>{Strings.CTo}</th><th>{Strings.CDuration}</th><th>{Strings.CState}</th><th>{Strings.CFileName}</th></tr>");
             foreach (var x in r.Recordings.Take(300))
                 s.Append($"<tr><td>{x.When?.ToString(Strings.FmtDateTime)}</td><td>{E(x.Parsed.Contact ?? x.Parsed.Number ?? "")}</td><td>{E(x.Audio?.DurationText)}</td>" +
-                         $"<td class=\"{(x.State==RecordingState.Inaccessible?"warn":x.State==RecordingState.Found?"ok":"")}\">" +
-                         $"{E(x.State==RecordingState.Found?Strings.RecordingMetaFound:x.State==RecordingState.Inaccessible?Strings.RecordingMetaInaccessible + x.Audio?.Problem:Strings.RecordingMetaOnly)}</td><td>{E(x.DisplayName)}</td></tr>");
+                         $"<td class=\"{(x.State==RecordingState.Damaged?"warn":x.State==RecordingState.Present?"ok":"")}\">" +
+                         $"{E(x.State==RecordingState.Present?Strings.RecordingMetaFound:x.State==RecordingState.Damaged?Strings.RecordingMetaInaccessible + x.Audio?.Problem:Strings.RecordingMetaOnly)}</td><td>{E(x.DisplayName)}</td></tr>");
             s.Append("</table>");
         }
         s.Append("<footer>");

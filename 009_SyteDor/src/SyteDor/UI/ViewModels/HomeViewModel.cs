@@ -39,24 +39,24 @@ public sealed class HomeViewModel : ObservableObject, IRefreshable
         else
         {
             Cards.Add(new StatCard(
-                "קבצי מדיה", result.Files.Count(f => f.State == FileState.Recovered
-                    && (f.Category == FileCategory.Image || f.Category == FileCategory.Video)).ToString("n0"),
-                $"{result.Files.Count(f => f.State == FileState.Recovered && f.Category == FileCategory.Document):n0} תמונות · " +
-                $"{result.Files.Count(f => f.State == FileState.Recovered && f.Category == FileCategory.Audio):n0} סרטונים", "up"));
+                "קבצי מדיה", result.Files.Count(f => f.State == FileState.Present
+                    && (f.Category == FileCategory.Photo || f.Category == FileCategory.Video)).ToString("n0"),
+                $"{result.Files.Count(f => f.State == FileState.Present && f.Category == FileCategory.Document):n0} תמונות · " +
+                $"{result.Files.Count(f => f.State == FileState.Present && f.Category == FileCategory.Audio):n0} סרטונים", "up"));
             Cards.Add(new StatCard(
-                "שארית", result.Files.Count(f => f.State == FileState.Residue).ToString("n0"),
-                $"ועוד {result.Files.Count(f => f.State == FileState.Duplicate):n0} עותקים זהים שוחזרו פעם אחת בלבד",
-                result.Files.Any(f => f.State == FileState.Residue) ? "negative" : "up"));
+                "שארית", result.Files.Count(f => f.State == FileState.RecycleBin).ToString("n0"),
+                $"ועוד {result.Files.Count(f => f.State == FileState.Thumbnail):n0} עותקים זהים שוחזרו פעם אחת בלבד",
+                result.Files.Any(f => f.State == FileState.RecycleBin) ? "negative" : "up"));
             Cards.Add(new StatCard(
-                "הודעות וואטסאפ", result.Messages.Count(m => m.Origin == MessageOrigin.Database).ToString("n0"),
+                "הודעות וואטסאפ", result.Messages.Count(m => m.Origin == MessageOrigin.Live).ToString("n0"),
                 $"מ־{result.Chats.Count} שיחות", "up"));
             Cards.Add(new StatCard(
                 "נמחקו ע\"י השולח", result.DeletedMessages.ToString("n0"),
                 $"ועוד {result.RevokedMessages} נראות כ\"נמחקה\"", result.DeletedMessages > 0 ? "negative" : "up"));
             Cards.Add(new StatCard(
                 "הקלטות שיחות", result.Recordings.Count.ToString("n0"),
-                $"{result.Recordings.Count(r => r.State == RecordingState.Ready)} זמינות · " +
-                $"{result.Recordings.Count(r => r.State == RecordingState.NeedsDecoding)} דורשות פענוח", result.Recordings.Count > 0 ? "negative" : "up"));
+                $"{result.Recordings.Count(r => r.State == RecordingState.Present)} זמינות · " +
+                $"{result.Recordings.Count(r => r.State == RecordingState.Damaged)} דורשות פענוח", result.Recordings.Count > 0 ? "negative" : "up"));
             Cards.Add(new StatCard("יומן שיחות", result.Calls.Count.ToString("n0"), $"{result.Calls.Count(c => c.Deleted)} נמחקו", "up"));
             Cards.Add(new StatCard("שיטת המחיקה", result.Media.Count.ToString("n0"), "סוגי מחיקה שזוהו", "up"));
             if (result.Limits.Count > 0)
