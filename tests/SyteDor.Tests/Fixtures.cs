@@ -86,6 +86,58 @@ public static class Fixtures
         return format == CryptFormat.Crypt12 ? [.. body, 1, 2, 3, 4] : [.. body, .. MD5.HashData(body)];
     }
 
+    // ---- a phone ----
+
+    public const string CalledNumber = "+15551234567";
+    public static readonly DateTime CallTime = new(2024, 1, 15, 10, 30, 45, DateTimeKind.Local);
+
+    /// <summary>
+    /// A copy of a phone's storage: photos, videos, audio, documents, an archive, a trashed photo, thumbnails, an
+    /// app cache, call recordings (one interrupted, one trashed), WhatsApp media, and with <paramref name="appData"/>
+    /// the private WhatsApp databases and calllog.db under data/data.
+    /// </summary>
+    public static string PhoneCopy(string root, bool appData = true)
+    {
+        void Put(string relative, byte[] bytes)
+        {
+            var path = System.IO.Path.Combine(root, relative);
+            Directory.CreateDirectory(System.IO.Path.GetDirectoryName(path)!);
+            File.WriteAllBytes(path, bytes);
+        }
+        Put("DCIM/Camera/IMG_0001.jpg", Jpeg(640, 480));
+        Put("DCIM/.trashed-1705312800-IMG_0002.jpg", Jpeg(320, 240));
+        Put("DCIM/.thumbnails/1001.jpg", Jpeg(96, 96));
+        Put("Pictures/.Trash/old.png", Png(50, 50));
+        Put("Movies/clip.mp4", Iso("isom", 12, width: 1280, height: 720, entry: "avc1"));
+        Put("Music/song.mp3", [.. "ID3"u8, 3, 0, 0, 0, 0, 0, 0]);
+        Put("Documents/report.pdf", "%PDF-1.4 report"u8.ToArray());
+        Put("Download/photos.zip", "PK\u0003\u0004"u8.ToArray());
+        Put("Android/data/com.example.app/cache/banner.jpg", Jpeg(10, 10));
+        Put("notes.xyz", [1, 2, 3]);
+        Put($"Recordings/Call/recording-{CallTime:yyyy-MM-dd-HH-mm-ss}-{CalledNumber}.m4a", Iso("M4A ", 65));
+        Put("Recordings/Call/recording-2024-01-15-11-00-00-+15557654321.m4a", Iso("M4A ", 30, moov: false));
+        Put("Recordings/Call/trash/recording-2024-01-15-12-00-00-+15550000000.m4a", Iso("M4A ", 5));
+        Put("Android/media/com.whatsapp/WhatsApp/Media/WhatsApp Images/IMG-20240115-WA0001.jpg", Jpeg(800, 600));
+        Put("Android/media/com.whatsapp/WhatsApp/Media/WhatsApp Images/IMG-20240115-WA0002.jpg", Jpeg(800, 600));
+        if (appData)
+        {
+            var databases = System.IO.Path.Combine(root, "data/data/com.whatsapp/databases");
+            Msgstore(System.IO.Path.Combine(databases, "msgstore.db"), 400, [.. Enumerable.Range(1, 200), 300],
+                "INSERT INTO message_media VALUES (399, 'Media/WhatsApp Images/IMG-20240115-WA0001.jpg', 'image/jpeg', 1234)");
+            WaDb(System.IO.Path.Combine(databases, "wa.db"));
+            CallLog(System.IO.Path.Combine(root, "data/data/com.android.providers.contacts/databases/calllog.db"));
+        }
+        return root;
+    }
+
+    /// <summary>calllog.db: three calls, one deleted afterwards; the first is the recorded call.</summary>
+    public static string CallLog(string path) => Sql(path,
+        "CREATE TABLE calls (_id INTEGER PRIMARY KEY AUTOINCREMENT, number TEXT, date INTEGER, duration INTEGER, type INTEGER, name TEXT)",
+        $"INSERT INTO calls (number, date, duration, type, name) VALUES ('{CalledNumber}', {Ms(CallTime.AddSeconds(-20))}, 65, 2, 'Alice')",
+        $"INSERT INTO calls (number, date, duration, type, name) VALUES ('+15557654321', {Ms(CallTime.AddMinutes(30))}, 30, 1, NULL)",
+        $"INSERT INTO calls (number, date, duration, type, name) VALUES ('+15559990000', {Ms(CallTime.AddHours(2))}, 12, 3, 'Deleted Person')",
+        "DELETE FROM calls WHERE number = '+15559990000'");
+
     // ---- media ----
 
     /// <summary>A baseline JPEG skeleton: SOI, APP0, SOF0 with the size, SOS, some scan data, EOI.</summary>
