@@ -1,6 +1,8 @@
 #if DEBUG
 namespace ag;
 
+#pragma warning disable CS8981 // the self-test's names are lower-case
+
 /// <summary>The self-test's flags, page keys and output file names.</summary>
 internal static class al
 {
