@@ -1,5 +1,7 @@
 namespace bl;
 
+#pragma warning disable CS8981 // the names SqliteFile calls are lower-case
+
 /// <summary>SqliteFile's messages and literals.</summary>
 internal static class bs
 {
