@@ -99,23 +99,25 @@ public sealed class PhoneScan(IPhoneSource source, ScanOptions options, IProgres
                 if (Load($"{app} {b.Name}", () => WhatsAppDatabase.Load(SqliteFile.Open(path), carveDeleted: sources.Count == 0)) is { } db)
                     sources.Add((b.Name, db));
             }
-        if (sources.Count == 0) return;
-
-        var (newestName, newest) = sources[0];
-        var keys = newest.Messages.Select(Key).ToHashSet();
-        var found = newest.Messages.ToList();
-        foreach (var (name, older) in sources.Skip(1))
-            foreach (var m in older.Messages.Where(m => m.Origin is MessageOrigin.Live or MessageOrigin.RevokedForEveryone))
-                if (keys.Add(Key(m)))
-                    found.Add(m with { Origin = MessageOrigin.BackupDeleted, Note = $"only in the older backup {name}" });
-        _result.Messages.AddRange(found);
-        var jids = _result.Chats.Select(c => c.Jid).ToHashSet();
-        foreach (var chat in sources.SelectMany(s => s.Db.Chats.Values))
-            if (jids.Add(chat.Jid)) _result.Chats.Add(chat);
-        foreach (var note in newest.Notes) Log($"{app}: {note}");
-        Log($"{app}: {found.Count} messages ({found.Count(m => m.Origin == MessageOrigin.DeletedRecord)} carved after deletion, " +
-            $"{found.Count(m => m.Origin == MessageOrigin.BackupDeleted)} only in older backups) from {newestName}" +
-            (sources.Count > 1 ? $" and {sources.Count - 1} older backups." : "."));
+        var found = new List<WaMessage>();
+        if (sources.Count > 0)
+        {
+            var (newestName, newest) = sources[0];
+            var keys = newest.Messages.Select(Key).ToHashSet();
+            found.AddRange(newest.Messages);
+            foreach (var (name, older) in sources.Skip(1))
+                foreach (var m in older.Messages.Where(m => m.Origin is MessageOrigin.Live or MessageOrigin.RevokedForEveryone))
+                    if (keys.Add(Key(m)))
+                        found.Add(m with { Origin = MessageOrigin.BackupDeleted, Note = $"only in the older backup {name}" });
+            _result.Messages.AddRange(found);
+            var jids = _result.Chats.Select(c => c.Jid).ToHashSet();
+            foreach (var chat in sources.SelectMany(s => s.Db.Chats.Values))
+                if (jids.Add(chat.Jid)) _result.Chats.Add(chat);
+            foreach (var note in newest.Notes) Log($"{app}: {note}");
+            Log($"{app}: {found.Count} messages ({found.Count(m => m.Origin == MessageOrigin.DeletedRecord)} carved after deletion, " +
+                $"{found.Count(m => m.Origin == MessageOrigin.BackupDeleted)} only in older backups) from {newestName}" +
+                (sources.Count > 1 ? $" and {sources.Count - 1} older backups." : "."));
+        }
         if (options.WhatsAppMedia) Media(package, app, found, ct);
     }
 
@@ -183,7 +185,9 @@ public sealed class PhoneScan(IPhoneSource source, ScanOptions options, IProgres
             .ToDictionary(g => g.Key, g => g.ToList(), StringComparer.OrdinalIgnoreCase);
         bool anyLive = messages.Any(m => m.Origin == MessageOrigin.Live);
         int before = _result.Media.Count;
-        foreach (var folder in new[] { $"/sdcard/Android/media/{package}/{app}/Media", $"/sdcard/{app}/Media" }.Where(source.FolderExists))
+        var folders = new[] { $"/sdcard/Android/media/{package}/{app}/Media", $"/sdcard/{app}/Media" }.Where(source.FolderExists).ToList();
+        if (folders.Count == 0) return;
+        foreach (var folder in folders)
             foreach (var f in source.List(folder, ct))
             {
                 if (f.Name.StartsWith('.')) continue;                   // .nomedia and the like
