@@ -14,7 +14,7 @@ public sealed class LocalFolderSource : IPhoneSource
 
     public LocalFolderSource(string folder, DeviceInfo? device)
     {
-        _root = Path.GetFullPath(folder);
+        _root = Path.TrimEndingDirectorySeparator(Path.GetFullPath(folder));
         Device = device ?? new DeviceInfo("", "", "", "", false);
     }
 
