@@ -79,7 +79,7 @@ public sealed class WhatsAppDatabase
         Messages.AddRange(seen.Values);
     }
 
-    internal static string MessageKey(WaMessage m)
+    public static string MessageKey(WaMessage m)
         => $"{m.ChatJid}|{m.KeyId}|{(m.FromMe ? 1 : 0)}";
 
     private void LoadWa(SqliteFile waDb)

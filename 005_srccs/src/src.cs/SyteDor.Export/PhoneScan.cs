@@ -58,8 +58,6 @@ public sealed class PhoneScan(IPhoneSource source, ScanOptions options, IProgres
         progress?.Report(line);
     }
 
-    private static string Key(WaMessage m) => $"{m.ChatJid}|{m.KeyId}|{(m.FromMe ? 1 : 0)}";
-
     // ---- WhatsApp ----
 
     private void WhatsApp(string package, string app, CancellationToken ct)
@@ -103,11 +101,11 @@ public sealed class PhoneScan(IPhoneSource source, ScanOptions options, IProgres
         if (sources.Count > 0)
         {
             var (newestName, newest) = sources[0];
-            var keys = newest.Messages.Select(Key).ToHashSet();
+            var keys = newest.Messages.Select(WhatsAppDatabase.MessageKey).ToHashSet();
             found.AddRange(newest.Messages);
             foreach (var (name, older) in sources.Skip(1))
                 foreach (var m in older.Messages.Where(m => m.Origin is MessageOrigin.Live or MessageOrigin.RevokedForEveryone))
-                    if (keys.Add(Key(m)))
+                    if (keys.Add(WhatsAppDatabase.MessageKey(m)))
                         found.Add(m with { Origin = MessageOrigin.BackupDeleted, Note = $"only in the older backup {name}" });
             _result.Messages.AddRange(found);
             var jids = _result.Chats.Select(c => c.Jid).ToHashSet();
