@@ -84,6 +84,7 @@ public class PageTests
         Assert.NotNull(p.Session.Result);
         Assert.Contains(p.Session.Case!.Log.Entries, e => e.Category == "Scan");
         Assert.Contains(home.Cards, c => c.Value == "199");
+        Assert.Equal(("4", "3 תמונות · 1 סרטונים"), (home.Cards[0].Value, home.Cards[0].Detail));
         Assert.True(home.Cards.Count >= 7);
     }
 
@@ -249,13 +250,14 @@ public class PageTests
     public async Task CasePageSavesReportsAndReopens()
     {
         using var p = new ProgramHost();
-        await p.ScanAsync();
         var page = p.Open<CaseViewModel>("case");
-        var first = p.Session.Case!;
-
         page.CustomerName = "Dana";
         page.PhoneNumber = "+1 555 0100";
-        page.SaveInfoCommand.Execute(null);
+        page.SaveInfoCommand.Execute(null);                              // the first save creates the case
+        Assert.Equal(("Dana", "+1 555 0100"), (page.CustomerName, page.PhoneNumber));
+        await p.ScanAsync();
+        var first = p.Session.Case!;
+
         page.ReportCommand.Execute(null);
         page.OpenFolderCommand.Execute(null);
 

@@ -96,11 +96,13 @@ public partial class App : Application
         if (selfTest is null)
             _ = Task.Run(() => Shell.License.RevalidateAsync());
 
+#if DEBUG
         if (selfTest is not null)
         {
             await SelfTest.RunAsync(window, Shell, selfTest, e.Args);
             return;
         }
+#endif
     }
 
     /// <summary>Swap the theme dictionary in place; MergedDictionaries[0] is reserved for it.</summary>

@@ -67,11 +67,13 @@ public sealed class CaseViewModel : ObservableObject, IRefreshable
 
     private void SaveInfo()
     {
+        // Creating the case refreshes every page, this one too: read what was typed first.
+        var (customer, phone, technician, notes) = (CustomerName.Trim(), PhoneNumber.Trim(), Technician.Trim(), Notes);
         var kase = session.EnsureCase();
-        kase.Info.CustomerName = CustomerName.Trim();
-        kase.Info.PhoneNumber = PhoneNumber.Trim();
-        kase.Info.Technician = Technician.Trim();
-        kase.Info.Notes = Notes;
+        kase.Info.CustomerName = customer;
+        kase.Info.PhoneNumber = phone;
+        kase.Info.Technician = technician;
+        kase.Info.Notes = notes;
         session.Settings.Technician = kase.Info.Technician;
         kase.Save();
         kase.Log.Info(Strings.Started, Strings.CaseDetailsSaved);

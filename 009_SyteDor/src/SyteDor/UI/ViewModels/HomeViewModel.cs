@@ -41,8 +41,8 @@ public sealed class HomeViewModel : ObservableObject, IRefreshable
             Cards.Add(new StatCard(
                 "קבצי מדיה", result.Files.Count(f => f.State == FileState.Present
                     && (f.Category == FileCategory.Photo || f.Category == FileCategory.Video)).ToString("n0"),
-                $"{result.Files.Count(f => f.State == FileState.Present && f.Category == FileCategory.Document):n0} תמונות · " +
-                $"{result.Files.Count(f => f.State == FileState.Present && f.Category == FileCategory.Audio):n0} סרטונים", "up"));
+                $"{result.Files.Count(f => f.State == FileState.Present && f.Category == FileCategory.Photo):n0} תמונות · " +
+                $"{result.Files.Count(f => f.State == FileState.Present && f.Category == FileCategory.Video):n0} סרטונים", "up"));
             Cards.Add(new StatCard(
                 "שארית", result.Files.Count(f => f.State == FileState.RecycleBin).ToString("n0"),
                 $"ועוד {result.Files.Count(f => f.State == FileState.Thumbnail):n0} עותקים זהים שוחזרו פעם אחת בלבד",
