@@ -14,21 +14,22 @@ public class DeepTests
         using var dir = new TempDir();
         byte[] jpeg = Jpeg(1024, 768, 5000), png = Png(300, 200), mp4 = Iso("isom", 10, width: 1920, height: 1080, entry: "avc1"), cut = Jpeg(800, 600, 3000, end: false);
         var junk = RandomNumberGenerator.GetBytes(70_001).Select(b => b == 0xFF ? (byte)0 : b).ToArray();
-        File.WriteAllBytes(dir["disk.img"], [.. junk, .. jpeg, .. junk[..333], .. png, .. junk[..4097], .. mp4, .. junk[..1], .. cut]);
+        File.WriteAllBytes(dir["disk.img"], [.. junk, .. jpeg, .. junk[..333], .. png, .. junk[..4097], .. mp4, .. junk[..1], .. cut, .. jpeg, .. cut]);
 
         using var disk = RawDiskStream.OpenImage(dir["disk.img"]);
         var result = DeepScan.ScanDisk(disk, "disk.img", null, default);
 
         long at = junk.Length;
         Assert.Equal([("JPEG", at, jpeg.Length, 1024, 768), ("PNG", at += jpeg.Length + 333, png.Length, 300, 200),
-                      ("MP4", at += png.Length + 4097, mp4.Length, 1920, 1080), ("JPEG", at += mp4.Length + 1, cut.Length, 800, 600)],
+                      ("MP4", at += png.Length + 4097, mp4.Length, 1920, 1080), ("JPEG", at += mp4.Length + 1, cut.Length, 800, 600),
+                      ("JPEG", at += cut.Length, jpeg.Length, 1024, 768), ("JPEG", at += jpeg.Length, cut.Length, 800, 600)],
             result.Items.Select(i => (i.Kind, i.Media.Offset, i.Size, i.Media.Width, i.Media.Height)));
         Assert.All(result.Items, i => Assert.Equal((DeepOrigin.FreeSpace, DeepSource.DiskImage), (i.Origin, i.Source)));
         Assert.Equal(disk.Length, result.BytesScanned);
 
         var (saved, failed) = DeepScan.Save(result.Items, dir["saved"], null, disk);
-        Assert.Equal((4, 0), (saved, failed));
-        Assert.Equal(new[] { jpeg, png, mp4, cut }.Select(Convert.ToHexString).Order(),
+        Assert.Equal((6, 0), (saved, failed));
+        Assert.Equal(new[] { jpeg, png, mp4, cut, jpeg, cut }.Select(Convert.ToHexString).Order(),
             Directory.GetFiles(dir["saved"]).Select(f => Convert.ToHexString(File.ReadAllBytes(f))).Order());
     }
 
@@ -78,7 +79,7 @@ public class DeepTests
     }
 
     /// <summary>A picture hasher for the test: the same fingerprint for pictures of the same size.</summary>
-    private sealed class SizeHasher : IPictureHasher
+    internal sealed class SizeHasher : IPictureHasher
     {
         public (ulong Global, ulong Crop)? Hash(Stream picture)
         {

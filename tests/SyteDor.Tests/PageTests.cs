@@ -208,8 +208,12 @@ public class PageTests
         var deep = p.Open<DeepViewModel>("deep");
         Assert.StartsWith("Could not list the drives: ", deep.Status);    // no PowerShell here
 
+        p.Session.Hasher = new DeepTests.SizeHasher();
+        deep.HideSmall = false;
         await deep.PhoneScanCommand.ExecuteAsync();
         Assert.Equal("Phone", deep.SourceFilter);
+        Assert.Equal(["10 × 10", "200 × 150", "96 × 96"], deep.Items.Select(i => i.Resolution).Order());  // only those gone from the gallery
+        deep.OnlyDeleted = false;
         Assert.Contains(deep.Items, i => i.Resolution == "640 × 480" && i.Source == DeepSource.Gallery);
         deep.HideSmall = true;
         Assert.DoesNotContain(deep.Items, i => i.Small);

@@ -79,7 +79,7 @@ public static class DeepScan
     {
         var result = new DeepScanResult { FilesExamined = 1 };
         var container = new PhoneFile(disk is RawDiskStream { IsDevice: true } ? @"\\.\" + name : name, disk.Length, null);
-        var scanned = new Progress<long>(done => progress?.Report($"{name}: {done / 1e9:0.00} of {disk.Length / 1e9:0.00} GB scanned…"));
+        Action<long> scanned = done => progress?.Report($"{name}: {done / 1e9:0.00} of {disk.Length / 1e9:0.00} GB scanned…");      // on this thread, so none comes after the scan
         foreach (var media in MediaCarver.Scan(disk, ct, scanned).ToList())
         {
             var bytes = MediaCarver.Read(disk, media.Offset, (int)Math.Min(media.Length, int.MaxValue));

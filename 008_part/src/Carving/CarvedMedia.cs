@@ -24,7 +24,7 @@ public static class MediaCarver
         ["ftyp", "moov", "mdat", "meta", "free", "skip", "wide", "uuid", "pdin", "moof", "mfra", "styp", "sidx", "udta", "pnot", "prfl", "mvex", "emsg", "beam"];
 
     /// <summary>Every item that starts in <paramref name="data"/> (a seekable stream); <paramref name="scanned"/> gets the bytes done.</summary>
-    public static IEnumerable<CarvedMedia> Scan(Stream data, CancellationToken ct = default, IProgress<long>? scanned = null)
+    public static IEnumerable<CarvedMedia> Scan(Stream data, CancellationToken ct = default, Action<long>? scanned = null)
     {
         long length = data.Length;
         for (long pos = 0; pos < length;)
@@ -42,7 +42,7 @@ public static class MediaCarver
                 if (item.Offset + item.Length >= pos + limit) break;
                 i += (int)item.Length - 1;
             }
-            scanned?.Report(Math.Min(next, length));
+            scanned?.Invoke(Math.Min(next, length));
             pos = next;
         }
     }
@@ -104,8 +104,8 @@ public static class MediaCarver
         for (var buffer = Read(s, p, 1 << 16); buffer.Length > 1; buffer = Read(s, p, 1 << 16))
         {
             for (int i = 0; i + 1 < buffer.Length; i++)
-                if (buffer[i] == 0xFF && buffer[i + 1] == 0xD9)
-                    return new("JPEG", ".jpg", offset, p + i + 2 - offset, width, height);
+                if (buffer[i] == 0xFF && buffer[i + 1] is 0xD9 or 0xD8)      // a new start of image ends a JPEG cut short
+                    return new("JPEG", ".jpg", offset, p + i + (buffer[i + 1] == 0xD9 ? 2 : 0) - offset, width, height);
             p += buffer.Length - 1;
             if (p - offset > MaxJpeg) return null;
         }

@@ -131,6 +131,10 @@ public sealed class AdbClient
             {
                 consume(process.StandardOutput.BaseStream);
             }
+            catch (Exception) when (ct.IsCancellationRequested)
+            {
+                // adb was killed for the cancel: the reader's broken stream is that, not a failure.
+            }
             finally
             {
                 // Drain even on an early reader throw so adb finishes cleanly and the stderr task terminates before Dispose.

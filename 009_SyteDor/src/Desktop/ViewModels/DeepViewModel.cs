@@ -310,7 +310,7 @@ public sealed class DeepViewModel : ObservableObject, IRefreshable, IDisposable
             if (hasher is not null && result.Items.Any(static d => d.Fingerprint.HasValue))
             {
                 var onPhone = (files ?? PhoneFiles.Scan(source, null, token))
-                    .Where(static f => f.Category == FileCategory.Photo && f.State != FileState.RecycleBin && !(f.File.Size > 64L * 1024 * 1024))
+                    .Where(static f => f.Category == FileCategory.Photo && f.State == FileState.Present && !(f.File.Size > 64L * 1024 * 1024))
                     .Select(static f => f.File)
                     .ToList();
                 progress.Report($"Comparing {result.Items.Count(static d => d.Fingerprint.HasValue):N0} carved photos with {onPhone.Count:N0} photos on the phone…");
