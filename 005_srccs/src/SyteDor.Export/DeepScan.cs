@@ -21,8 +21,6 @@ public static class DeepScan
     private const long InMemory = 64L << 20, MaxContainer = 4L << 30;
     private static readonly HashSet<string> Databases = new(StringComparer.OrdinalIgnoreCase) { ".db", ".sqlite", ".sqlite3", ".db-wal" };
     private static readonly HashSet<string> Documents = new(StringComparer.OrdinalIgnoreCase) { ".pdf", ".doc", ".docx", ".xls", ".xlsx", ".ppt", ".pptx", ".odt", ".rtf", ".zip" };
-    private static readonly HashSet<string> Media = new(StringComparer.OrdinalIgnoreCase)
-        { ".jpg", ".jpeg", ".png", ".heic", ".heif", ".webp", ".gif", ".dng", ".bmp", ".mp4", ".3gp", ".mkv", ".mov", ".webm", ".avi", ".m4v" };
     private static readonly Regex CacheOrThumbs = new(@"/(\.?cache|cache|code_cache|\.?glide\w*|\.?image_cache|image_manager_disk_cache|\.thumbnails|\.thumbcache|\.thumbs?|thumbnails?)(/|$)", RegexOptions.IgnoreCase);
     private static readonly Regex Backup = new(@"/(\.?backups?|Backups?)(/|$)", RegexOptions.IgnoreCase);
     private static readonly Regex Card = new(@"^/storage/[0-9A-F]{4}-[0-9A-F]{4}/", RegexOptions.IgnoreCase);
@@ -145,7 +143,7 @@ public static class DeepScan
         var ext = Path.GetExtension(f.Name);
         if (Databases.Contains(ext)) return DeepOrigin.Database;
         if (Documents.Contains(ext)) return DeepOrigin.Embedded;
-        if (CacheOrThumbs.IsMatch(f.Folder + "/") || !Media.Contains(ext) && ext.Length is 0 or > 5 || f.Name.StartsWith(".thumbdata", StringComparison.OrdinalIgnoreCase))
+        if (CacheOrThumbs.IsMatch(f.Folder + "/") || ext.Length is 0 or > 5 || f.Name.StartsWith(".thumbdata", StringComparison.OrdinalIgnoreCase))
             return DeepOrigin.CacheCopy;
         return null;
     }

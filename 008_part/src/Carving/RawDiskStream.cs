@@ -79,8 +79,7 @@ public sealed class RawDiskStream : Stream
         int span = (int)((_position + count - start + Sector - 1) / Sector * Sector);
         var aligned = new byte[span];
         _file.Position = start;
-        int got = 0, n;
-        while (got < span && (n = _file.Read(aligned, got, span - got)) > 0) got += n;
+        int got = _file.ReadAtLeast(aligned, span, throwOnEndOfStream: false);
         int done = (int)Math.Max(0, Math.Min(count, got - (_position - start)));
         Array.Copy(aligned, _position - start, buffer, offset, done);
         _position += done;
