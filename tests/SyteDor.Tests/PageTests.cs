@@ -211,6 +211,7 @@ public class PageTests
         p.Session.Hasher = new DeepTests.SizeHasher();
         deep.HideSmall = false;
         await deep.PhoneScanCommand.ExecuteAsync();
+        Assert.Equal("3 of 4 carved photos are not among the 3 photos on the phone.", deep.Status);
         Assert.Equal("Phone", deep.SourceFilter);
         Assert.Equal(["10 × 10", "200 × 150", "96 × 96"], deep.Items.Select(i => i.Resolution).Order());  // only those gone from the gallery
         deep.OnlyDeleted = false;

@@ -107,6 +107,7 @@ public static class DeepScan
         foreach (var item in items)
             if (item.Fingerprint is { } print)
                 item.NotOnPhone = !prints.Any(p => BitOperations.PopCount(p ^ print) <= threshold);
+        progress?.Report($"{items.Count(i => i.NotOnPhone == true):N0} of {items.Count(i => i.Fingerprint.HasValue):N0} carved photos are not among the {onPhone.Count:N0} photos on the phone.");
     }
 
     /// <summary>Writes each item's exact bytes under its suggested name; phone items are read from their container, the rest from <paramref name="disk"/>.</summary>
