@@ -11,11 +11,13 @@ public class CallsTests
     public void RecordingsAreFoundParsedAndProbed()
     {
         using var dir = new TempDir();
-        using var source = new LocalFolderSource(PhoneCopy(dir["phone"], appData: false), null);
+        var root = PhoneCopy(dir["phone"], appData: false);
+        File.WriteAllBytes(Path.Combine(root, "Recordings/Call/.trashed-1705312800-recording-2024-01-15-13-00-00-+15553333333.m4a"), Iso("M4A ", 5));
+        using var source = new LocalFolderSource(root, null);
 
         var recordings = new CallRecordingScanner(source).Scan().ToDictionary(r => r.Parsed.Number!);
 
-        Assert.Equal(3, recordings.Count);
+        Assert.Equal(4, recordings.Count);
         var good = recordings[CalledNumber];
         Assert.Equal(("Samsung", CallTime, RecordingState.Present, "1:05", true), (good.Brand, good.When, good.State, good.Audio!.DurationText, good.CallFolder));
         Assert.Equal(("M4A", "AAC", 16000, 1), (good.Audio.Container, good.Audio.Codec, good.Audio.SampleRate, good.Audio.Channels));
@@ -23,6 +25,8 @@ public class CallsTests
         Assert.Equal(RecordingState.Damaged, interrupted.State);
         Assert.Contains("recording was interrupted", interrupted.Audio!.Problem);
         Assert.Equal(RecordingState.InRecycleBin, recordings["+15550000000"].State);
+        Assert.Equal(RecordingState.InRecycleBin, recordings["+15553333333"].State);
+        Assert.Equal(new ParsedCallName(null, null, new DateTime(2015, 1, 15, 10, 25, 45), "record"), CallFileName.Parse("Record_20150115_102545.mp3"));
     }
 
     [Fact]
@@ -49,6 +53,7 @@ public class CallsTests
         { [.. "#!AMR-WB\n"u8, 0x0C, .. new byte[23], 0x54, 1, 2], "AMR", "AMR-WB", 0.02, false, "damaged after 1 frames" },
         { Wav(8000, 2, 32000 * 3), "WAV", "PCM", 3.0, true, "" },
         { [.. "RIFF"u8, 4, 0, 0, 0, .. "WAVE"u8, .. new byte[8]], "WAV", "", 0, false, "no audio data" },
+        { [.. "RIFF"u8, 0, 0, 0, 0, .. "WAVE"u8, .. "LIST"u8, 0xF0, 0xFF, 0xFF, 0xFF, .. new byte[8]], "WAV", "", 0, false, "no audio data" },
         { Ogg("OpusHead"u8.ToArray(), 48000 * 2 + 312), "OGG", "Opus", 2.0, true, "" },
         { Repeat([0xFF, 0xFB, 0x90, 0x64, .. new byte[413]], 38), "MP3", "MP3", 38 * 1152 / 44100.0, true, "" },
         { Repeat([0xFF, 0xF1, 0x50, 0x80, 0x02, 0x1F, 0xFC, .. new byte[9]], 16), "AAC", "AAC", 16 * 1024 / 44100.0, true, "" },

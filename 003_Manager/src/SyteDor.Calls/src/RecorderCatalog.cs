@@ -54,6 +54,7 @@ public static class RecorderCatalog
     public static bool IsTrashed(PhoneFile f)
         => f.Name.StartsWith(".ql_", StringComparison.OrdinalIgnoreCase)
         || f.Name.StartsWith(".quick_restore_", StringComparison.OrdinalIgnoreCase)
+        || f.Name.StartsWith(".trashed-", StringComparison.OrdinalIgnoreCase)
         || Regex.IsMatch(f.Folder, @"(^|/)(trash|quickrestoretemp)(/|$)", RegexOptions.IgnoreCase);
 
     /// <summary>the name with its trash prefix removed.</summary>

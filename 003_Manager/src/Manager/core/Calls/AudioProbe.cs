@@ -147,7 +147,7 @@ public static class AudioProbe
                 double duration = byteRate > 0 ? size / (double)byteRate : 0;
                 return duration > 0 ? new("WAV", codec, duration, rate, channels, true, "") : new("WAV", codec, 0, rate, channels, false, "zero duration");
             }
-            p += 8 + (int)Math.Min(size + (size & 1), int.MaxValue - 16);
+            p += 8 + (int)Math.Min(size + (size & 1L), b.Length - p);
         }
         return new("WAV", codec, 0, rate, channels, false, "no audio data");
     }

@@ -46,7 +46,7 @@ public static class CallFileName
 			var who = m.Groups["contact"].Success ? m.Groups["contact"].Value.Trim(' ', '_', '-') : null;
 			var num = m.Groups["num"].Success ? m.Groups["num"].Value : null;
 
-			num ??= AnyNumber.Match(who ?? stem.Replace(m.Groups["stamp"].Value, "")) is { Success: true } m2
+			num ??= AnyNumber.Match(who ?? stem.Replace(m.Value, "")) is { Success: true } m2
 				&& m2.Value.Count(char.IsDigit) >= 7
 					? m2.Value
 					: null;
