@@ -35,6 +35,7 @@ public class AdbTests
     {
         using var dir = new TempDir();
         AdbStub.Serve(PhoneCopy(dir["phone"]), unauthorized: "WAITING1");
+        File.SetLastWriteTime(dir["phone/DCIM/Camera/IMG_0001.jpg"], CallTime.AddMilliseconds(250));
         var adb = new AdbClient();
         using var phone = new AdbPhoneSource(adb, AdbStub.Serial, useRoot: false);
 
@@ -47,7 +48,7 @@ public class AdbTests
         Assert.False(phone.FolderExists("/sdcard/Nothing"));
 
         var camera = phone.List("/sdcard/DCIM/Camera").Single();
-        Assert.Equal(("/sdcard/DCIM/Camera/IMG_0001.jpg", new FileInfo(dir["phone/DCIM/Camera/IMG_0001.jpg"]).Length), (camera.Path, camera.Size));
+        Assert.Equal(("/sdcard/DCIM/Camera/IMG_0001.jpg", new FileInfo(dir["phone/DCIM/Camera/IMG_0001.jpg"]).Length, CallTime), (camera.Path, camera.Size, camera.Modified));
         Assert.True(phone.CopyTo(camera, dir["out/IMG_0001.jpg"]));
         Assert.Equal(File.ReadAllBytes(dir["phone/DCIM/Camera/IMG_0001.jpg"]), File.ReadAllBytes(dir["out/IMG_0001.jpg"]));
         Assert.Equal([0xFF, 0xD8, 0xFF, 0xE0], phone.ReadHead(camera, 4));
