@@ -73,6 +73,8 @@ public class WhatsAppTests
 
         Assert.StartsWith("replayed ", file.WalInfo);
         Assert.Equal(["KEY00001", "KEY00002", "KEY00003"], messages.Select(m => m.KeyId).Order());
+        var fromWalOnly = SqliteWal.Apply([], File.ReadAllBytes(copy + "-wal"));    // the main file not yet written
+        Assert.Equal(3, WhatsAppDatabase.Load(SqliteFile.Open(fromWalOnly.Database)).Messages.Count);
     }
 
     [Fact]

@@ -48,7 +48,7 @@ public static class SqliteWal
             s1 != BinaryPrimitives.ReadUInt32BigEndian(wal.AsSpan(28)))
             return new(db, 0, 0, [], "WAL header checksum does not match its own contents");
 
-        int dbPage = BinaryPrimitives.ReadUInt16BigEndian(db.AsSpan(16));
+        int dbPage = db.Length < 18 ? pageSize : BinaryPrimitives.ReadUInt16BigEndian(db.AsSpan(16));   // no main file yet: the WAL's own size
         int dbPageSize = dbPage == 1 ? 65536 : dbPage;
         if (pageSize != dbPageSize)
             return new(db, 0, 0, [], "WAL page size does not match the database");
