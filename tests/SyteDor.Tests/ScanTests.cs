@@ -48,6 +48,7 @@ public class ScanTests
         { CryptFormat.Crypt14, "file", 7, null },
         { CryptFormat.Crypt15, "none", 0, "no backup key was given" },
         { CryptFormat.Crypt15, "wrong", 0, "Wrong key" },
+        { CryptFormat.Crypt15, "older not copied", 5, "msgstore-2024-01-10.1.db.crypt15 could not be copied" },
     };
 
     [Theory, MemberData(nameof(Keys))]
@@ -64,9 +65,10 @@ public class ScanTests
         var ext = format.ToString().ToLowerInvariant();
         File.WriteAllBytes(Path.Combine(folder, "msgstore.db." + ext), Encrypt(File.ReadAllBytes(Msgstore(dir["new.db"], 5, [])), format, key));
         File.WriteAllBytes(Path.Combine(folder, "msgstore-2024-01-10.1.db." + ext), Encrypt(File.ReadAllBytes(Msgstore(dir["old.db"], 7, [])), format, key));
+        if (given == "older not copied") Directory.CreateDirectory(Path.Combine(dir["work"], "com.whatsapp", "msgstore-2024-01-10.1.db." + ext));
         using var source = new LocalFolderSource(root, null);
 
-        var r = Scan(source, dir["work"], given switch { "hex" => hex, "file" => dir["key"], "wrong" => new string('0', 64), _ => null });
+        var r = Scan(source, dir["work"], given switch { "hex" or "older not copied" => hex, "file" => dir["key"], "wrong" => new string('0', 64), _ => null });
 
         Assert.Equal(messages, r.Messages.Count);
         Assert.Contains(r.Limits, l => l.Contains("needs a rooted phone"));
@@ -101,8 +103,9 @@ public class ScanTests
         using var source = new LocalFolderSource(PhoneCopy(dir["phone"]), null);
         var r = Scan(source, dir["work"]);
         var odd = new WaMessage { KeyId = "X", ChatJid = "1@s.whatsapp.net", ChatName = "Semi;colon", Text = "said \"hi\"; left", Origin = MessageOrigin.BackupDeleted };
+        var group = new WaMessage { KeyId = "G", ChatJid = "123-456@g.us", ChatName = "Family", SenderJid = "15550002222@s.whatsapp.net", Text = "hi all" };
 
-        WhatsAppExporter.WriteHtml([.. r.Messages, odd], dir["chats.html"], "Chats", "case line");
+        WhatsAppExporter.WriteHtml([.. r.Messages, odd, group], dir["chats.html"], "Chats", "case line");
         WhatsAppExporter.WriteCsv([.. r.Messages, odd], dir["chats.csv"]);
         CallExporter.WriteCallsCsv(r.Calls, dir["calls.csv"]);
         CallExporter.WriteRecordingsCsv(r.Recordings, dir["recordings.csv"]);
@@ -112,6 +115,7 @@ public class ScanTests
         var html = File.ReadAllText(dir["chats.html"]);
         Assert.Contains("Alice", html);
         Assert.Contains("message number 300 of the test chat", html);
+        Assert.Contains("from 15550002222@s.whatsapp.net</div><div class='t'>hi all", html);
         var csv = File.ReadAllLines(dir["chats.csv"]);
         Assert.Equal(r.Messages.Count + 2, csv.Length);
         Assert.Contains("\"Semi;colon\";1@s.whatsapp.net;;Incoming;;Txt;\"said \"\"hi\"\"; left\";;✱ L;;", csv);

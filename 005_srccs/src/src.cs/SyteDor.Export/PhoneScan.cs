@@ -90,7 +90,10 @@ public sealed class PhoneScan(IPhoneSource source, ScanOptions options, IProgres
                 ct.ThrowIfCancellationRequested();
                 var format = WhatsAppBackup.FormatOf(b.Name);
                 if (BackupKey(format) is not { } key) break;
-                var result = WhatsAppBackup.Decrypt(Read(b, work), format, key);
+                byte[] file;
+                try { file = Read(b, work); }
+                catch (IOException e) { Limit($"{app}: {e.Message}"); continue; }
+                var result = WhatsAppBackup.Decrypt(file, format, key);
                 if (!result.Success) { Limit($"{app}: {b.Name}: {result.Message}"); continue; }
                 var path = Path.Combine(work, b.Name + ".db");
                 File.WriteAllBytes(path, result.Database);

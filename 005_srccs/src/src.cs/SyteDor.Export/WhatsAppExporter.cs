@@ -39,7 +39,7 @@ public static class WhatsAppExporter
 
         var sb = new StringBuilder();
         sb.Append(PAGE_HEAD);
-        sb.Append($"<h1>{A(title)}</h1><div class='meta'>{A(caseLine)}</div><div class='toc'>");
+        sb.Append($"<h1>{A(title)}</h1><div class='meta'>{A(caseLine)}</div><input class='search' type='search' placeholder='Search messages'><div class='toc'>");
         for (int i = 0; i < chats.Count; i++)
         {
             var (key, list) = chats[i];
@@ -66,7 +66,7 @@ public static class WhatsAppExporter
                 sb.Append($"<div class='{cls}' data-r='{(m.Origin != MessageOrigin.Live ? 1 : 0)}'>");
                 if (OriginLabel(m.Origin) is { Length: > 0 } origin)
                     sb.Append($"<div class='who'>{A(origin)}{(m.Confidence != "Obvious" ? " · " + A(m.Confidence) : "")}</div>");
-                if (!m.FromMe && m.SenderJid is not null && key.ChatJid.EndsWith("@s.whatsapp.net"))
+                if (!m.FromMe && m.SenderJid is not null && key.ChatJid.EndsWith("@g.us"))
                     sb.Append($"<div class='sender'>from {A(m.SenderJid)}</div>");
                 if (!string.IsNullOrEmpty(m.Text)) sb.Append($"<div class='t'>{A(m.Text).Replace("\n", "<br>")}</div>");
                 else if (m.Origin == MessageOrigin.RevokedForEveryone) sb.Append("<div class='t ghost'>(contenuto revocato e non piú disponibile)</div>");
