@@ -141,7 +141,9 @@ public class PageTests
         files.Category = "All";
         Assert.Equal(all, files.Items.Count);
 
-        files.Selected = files.Items.Single(f => f.File.Name == "IMG_0001.jpg");    // a photo previews itself
+        File.WriteAllBytes(p.Dir["phone/Pictures/.Trash/old.png"], [.. Png(50, 50), .. new byte[16 << 20]]);   // slow to copy
+        files.Selected = files.Items.Single(f => f.File.Name == "old.png");
+        files.Selected = files.Items.Single(f => f.File.Name == "IMG_0001.jpg");    // a photo previews itself, though the last is still copying
         await ProgramHost.Until(() => files.PreviewImage is not null);
         Assert.StartsWith(p.Session.Case!.Working, files.PreviewPath);
         Assert.Equal(File.ReadAllBytes(p.Dir["phone/DCIM/Camera/IMG_0001.jpg"]), File.ReadAllBytes(files.PreviewPath!));
@@ -226,10 +228,12 @@ public class PageTests
         await ProgramHost.Until(() => deep.PreviewImage is not null);
         Assert.True(File.Exists(deep.PreviewImage));
 
+        deep.OnlyDeleted = true;
         p.Ui.Files.Enqueue(p.Dir["card.img"]);
         await deep.ImageScanCommand.ExecuteAsync();
-        deep.SourceFilter = "Disk image";
         deep.HideSmall = false;
+        Assert.Equal(2, deep.Items.Count);                               // the phone scan's filters are gone
+        deep.SourceFilter = "Disk image";
         Assert.Equal([("MP4", "640 × 360"), ("PNG", "40 × 30")], deep.Items.Select(i => (i.Kind, i.Resolution)).Order());
 
         await deep.SaveCommand.ExecuteAsync();

@@ -132,9 +132,9 @@ public sealed class SaveViewModel : ObservableObject, IRefreshable
             {
                 foreach (var m in result.Media)
                 {
-                    var dest = Path.Combine(folder, Strings.PhoneMediaCopy,
-                        m.Kind, PathSafety.SanitizeFileName(RecorderCatalog.OriginalName(m.File.Name), Strings.EvidenceFileName));
-                    if (!File.Exists(dest) && source.CopyTo(m.File, dest))
+                    var dest = PathSafety.UniquePath(Path.Combine(folder, Strings.PhoneMediaCopy,
+                        m.Kind, PathSafety.SanitizeFileName(RecorderCatalog.OriginalName(m.File.Name), Strings.EvidenceFileName)));
+                    if (source.CopyTo(m.File, dest))
                         copiedMedia++;
                 }
             }

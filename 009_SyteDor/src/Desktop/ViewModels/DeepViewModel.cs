@@ -268,6 +268,8 @@ public sealed class DeepViewModel : ObservableObject, IRefreshable, IDisposable
         scanStream?.Dispose();
         scanStream = disk;
         found = [];
+        OnlyDeleted = false;
+        SourceFilter = "All";
         Refilter();
         Busy = true;
         cancellation = new CancellationTokenSource();

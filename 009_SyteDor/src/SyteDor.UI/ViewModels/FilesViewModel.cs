@@ -170,7 +170,7 @@ public sealed class FilesViewModel : ObservableObject, IRefreshable
     {
         if (b >= 1L << 30) return string.Format("{0:0.0} GB", b / (double)(1L << 30));
         if (b >= 1L << 20) return string.Format("{0:0.0} MB", b / (double)(1L << 20));
-        return string.Format("{0} KB", b / 1024d);
+        return string.Format("{0:0.0} KB", b / 1024d);
     }
 
     private void Refresh_Visible()
@@ -225,5 +225,6 @@ public sealed class FilesViewModel : ObservableObject, IRefreshable
         var ok = File.Exists(dest) || (f.File.Size <= 64L << 20 && await Task.Run(() => src.CopyTo(f.File, dest)));
 
         if (Selected == f) PreviewPath = ok ? dest : null;
+        else if (Selected?.Category == FileCategory.Photo) await Preview();     // a photo picked while this one was copying
     }
 }
