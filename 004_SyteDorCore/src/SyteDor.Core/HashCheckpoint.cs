@@ -58,7 +58,7 @@ public static class CheckpointStore
         foreach (var (k, v) in state) cp.State[k] = JsonSerializer.SerializeToElement(v, Opts);
         var path = PathSafety.UniquePath(Path.Combine(c.Checkpoints, $"{DateTime.Now:yyyyMMdd-HHmmss}-{PathSafety.SanitizeFileName(stage)}.json"));
         File.WriteAllText(path, JsonSerializer.Serialize(cp, Opts));
-        c.Log.Info(EvidenceLog.Agent, $"{stage}] {summary}");
+        c.Log.Info(EvidenceLog.Agent, $"[{stage}] {summary}");
         return path;
     }
 

@@ -167,7 +167,8 @@ public static class DeepScan
             copy = new FileStream(Path.Combine(workFolder, Guid.NewGuid().ToString("N") + ".tmp"), FileMode.CreateNew, FileAccess.ReadWrite,
                 FileShare.None, 1 << 16, FileOptions.DeleteOnClose);
         }
-        stream.CopyTo(copy);
+        try { stream.CopyTo(copy); }
+        catch { copy.Dispose(); throw; }
         copy.Position = 0;
         return copy;
     }

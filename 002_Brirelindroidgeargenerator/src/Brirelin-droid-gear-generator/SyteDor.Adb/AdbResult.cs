@@ -79,6 +79,7 @@ public sealed class AdbClient
             ? process.StandardOutput.BaseStream.CopyToAsync(binaryOut, ct)
             : process.StandardOutput.ReadToEndAsync(ct).ContinueWith(t => stdoutText = t.Result,
                 ct);
+        using var kill = ct.Register(() => { try { process.Kill(true); } catch (InvalidOperationException) { } });   // a cancel ends the wait
         if (!process.WaitForExit((int)(timeout ?? TimeSpan.FromMinutes(10)).TotalMilliseconds))
         {
             try

@@ -81,7 +81,7 @@ public static class WhatsAppBackup
             if ((tag & 7) == 0) { while (pos < end && (f[pos++] & 0x80) != 0) { } continue; }
             if ((tag & 7) != 2 || pos >= end) return null;
             int len = f[pos++], inner = pos;
-            if (tag >> 3 == 3 && len >= 18 && f[inner] == 0x0A && f[inner + 1] == 16) return (inner + 2, end);
+            if (tag >> 3 == 3 && len >= 18 && inner + len <= end && f[inner] == 0x0A && f[inner + 1] == 16) return (inner + 2, end);
             pos += len;
         }
         return null;

@@ -1,5 +1,6 @@
 using System.Buffers.Binary;
 using System.Globalization;
+using System.Text.RegularExpressions;
 
 namespace SyteDor.WhatsApp.Sqlite;
 
@@ -62,7 +63,7 @@ public sealed class SqliteCarver
             {
                 string definition = sql.Substring(start, k - start).Trim();
                 int space = definition.IndexOfAny([' ', '\t', '\n', '\r']);
-                if (space > 0) { types[definition[..space].Trim('"', '`', '[', ']')] = definition[space..]; }
+                if (space > 0) { types[definition[..space].Trim('"', '`', '[', ']')] = Regex.Replace(definition[space..], @"\b(CONSTRAINT|PRIMARY|NOT|NULL|UNIQUE|CHECK|DEFAULT|COLLATE|REFERENCES|GENERATED|AS)\b.*", "", RegexOptions.IgnoreCase | RegexOptions.Singleline); }
                 else if (definition.Length > 0) { types[definition.Trim('"', '`', '[', ']')] = ""; }
                 start = k + 1;
             }
