@@ -2,6 +2,7 @@
 using System.Diagnostics;
 using System.Windows;
 using SyteDor.Adb;
+using SyteDor.Core.i18n;
 using SyteDor.Export;
 using SyteDor.Sources;
 using SyteDor.UI.ViewModels;
@@ -16,7 +17,7 @@ public static class SelfTest
         var s = shell.Session;
         try
         {
-            var serial = App.Arg(args, ag.al.v());
+            var serial = App.Arg(args, SelfTestKeys.ArgSerial);
             var dev = serial != null ? s.Adb : null;
             if (serial != null && dev != null)
             {
@@ -24,26 +25,26 @@ public static class SelfTest
                 {
                     return new AdbPhoneSource(dev!, serial, false);
                 });
-                shell.Navigate(ag.al.W());
+                shell.Navigate(Strings.NavDeepDrive);
                 var phone = (DeepViewModel)shell.Current;
                 var sw = Stopwatch.StartNew();
                 await phone.PhoneScanCommand.ExecuteAsync();
-                File.WriteAllText(Path.Combine(outDir, ag.al.w()), sw.Elapsed + ag.al.X() + phone.Status + ag.al.X() + phone.Summary + ag.al.X());
+                File.WriteAllText(Path.Combine(outDir, SelfTestKeys.DeepPhoneFile), sw.Elapsed + Environment.NewLine + phone.Status + Environment.NewLine + phone.Summary + Environment.NewLine);
                 phone.Selected = phone.Items.FirstOrDefault((DeepItem i) => i.IsPhoto);
                 for (var i = 0; i < 25 && phone.PreviewImage == null; i++) await Task.Delay(200);
                 await Idle();
-                Shot(win, Path.Combine(outDir, ag.al.x()));
-                File.WriteAllText(Path.Combine(outDir, ag.al.Y()), ag.al.y());
+                Shot(win, Path.Combine(outDir, SelfTestKeys.DeepPhoneShot));
+                File.WriteAllText(Path.Combine(outDir, SelfTestKeys.DoneFile), SelfTestKeys.DoneText);
                 System.Windows.Application.Current.Shutdown();
                 return;
             }
-            var folder = App.Arg(args, ag.al.Z());
+            var folder = App.Arg(args, SelfTestKeys.ArgFolder);
             if (folder != null)
             {
                 s.Source = new LocalFolderSource(folder, null);
-                shell.Navigate(ag.al.z());
+                shell.Navigate(Strings.NavScan);
                 var scan = (ScanViewModel)shell.Current;
-                var key = App.Arg(args, ag.al.aA());
+                var key = App.Arg(args, SelfTestKeys.ArgKey);
                 if (key != null) scan.BackupKey = key;
                 await scan.StartCommand.ExecuteAsync();
             }
@@ -51,18 +52,18 @@ public static class SelfTest
             {
                 shell.Navigate(it.Key);
                 await Idle();
-                Shot(win, Path.Combine(outDir, (shell.Nav.IndexOf(it) + 1).ToString(ag.al.aa()) + ag.al.aB() + it.Key + ag.al.ab()));
+                Shot(win, Path.Combine(outDir, (shell.Nav.IndexOf(it) + 1).ToString(SelfTestKeys.ShotNumberFormat) + SelfTestKeys.ShotSeparator + it.Key + SelfTestKeys.ShotExtension));
             }
             if (s.Result != null)
             {
-                shell.Navigate(ag.al.aC());
+                shell.Navigate(Strings.NavChats);
                 if (shell.Current is ChatsViewModel chats)
                 {
                     chats.DeletedOnly = true;
                     await Idle();
-                    Shot(win, Path.Combine(outDir, ag.al.ac()));
+                    Shot(win, Path.Combine(outDir, SelfTestKeys.ChatsDeletedShot));
                 }
-                shell.Navigate(ag.al.aD());
+                shell.Navigate(Strings.NavFiles);
                 if (shell.Current is FilesViewModel f)
                 {
                     var photo = f.Items.FirstOrDefault((PhoneMediaFile x) => x.Category == FileCategory.Photo);
@@ -71,34 +72,34 @@ public static class SelfTest
                         f.Selected = photo;
                         await f.PreviewCommand.ExecuteAsync();
                         await Idle();
-                        Shot(win, Path.Combine(outDir, ag.al.ad()));
+                        Shot(win, Path.Combine(outDir, SelfTestKeys.FilesPreviewShot));
                     }
                 }
-                shell.Navigate(ag.al.W());
+                shell.Navigate(Strings.NavDeepDrive);
                 if (shell.Current is DeepViewModel deep)
                 {
                     await deep.PhoneScanCommand.ExecuteAsync();
                     deep.Selected = deep.Items.FirstOrDefault((DeepItem i) => i.IsPhoto);
                     for (var i = 0; i < 20 && deep.PreviewImage == null; i++) await Task.Delay(200);
                     await Idle();
-                    Shot(win, Path.Combine(outDir, ag.al.aE()));
+                    Shot(win, Path.Combine(outDir, SelfTestKeys.DeepShot));
                 }
-                shell.Navigate(ag.al.ae());
+                shell.Navigate(Strings.NavCase);
                 var cv = shell.Current as CaseViewModel;
                 cv?.ReportCommand.Execute(null);
             }
-            if (args.Contains(ag.al.u()))
+            if (args.Contains(SelfTestKeys.ArgLicense))
             {
-                shell.Navigate(ag.al.V());
+                shell.Navigate(Strings.NavLicense);
                 await Idle();
-                Shot(win, Path.Combine(outDir, ag.al.aF()));
+                Shot(win, Path.Combine(outDir, SelfTestKeys.LicenseShot));
             }
-            File.WriteAllLines(Path.Combine(outDir, ag.al.af()), ((WpfUiServices)s.Ui).Messages);
-            File.WriteAllText(Path.Combine(outDir, ag.al.Y()), ag.al.y());
+            File.WriteAllLines(Path.Combine(outDir, SelfTestKeys.MessagesFile), ((WpfUiServices)s.Ui).Messages);
+            File.WriteAllText(Path.Combine(outDir, SelfTestKeys.DoneFile), SelfTestKeys.DoneText);
         }
         catch (Exception ex)
         {
-            File.WriteAllText(Path.Combine(outDir, ag.al.s()), ex.ToString());
+            File.WriteAllText(Path.Combine(outDir, SelfTestKeys.ErrorFile), ex.ToString());
         }
         System.Windows.Application.Current.Shutdown();
     }
