@@ -45,10 +45,10 @@ public sealed class SqliteFile
 
     public static SqliteFile Open(byte[] data)
     {
-        if (!HasHeader(data)) throw new InvalidDataException(bl.bs._Not_a_SQLite_database());
+        if (!HasHeader(data)) throw new InvalidDataException(SqliteFileText.NotADatabase);
         var f = new SqliteFile(data);
         if (f.PageSize < 512 || (f.PageSize & (f.PageSize - 1)) != 0)
-            throw new InvalidDataException($"{bl.bs._Invalid_page_size()}{f.PageSize}{bl.bs._bytes_header_corrupt()}");
+            throw new InvalidDataException($"{SqliteFileText.InvalidPageSize}{f.PageSize}{SqliteFileText.HeaderCorrupt}");
         f.LoadSchema();
         return f;
     }
@@ -56,7 +56,7 @@ public sealed class SqliteFile
     public static SqliteFile Open(string path)
     {
         var db = File.ReadAllBytes(path);
-        var wal = File.Exists(path + bl.bs._sql_wal()) ? File.ReadAllBytes(path + bl.bs._sql_wal()) : null;
+        var wal = File.Exists(path + SqliteFileText.WalSuffix) ? File.ReadAllBytes(path + SqliteFileText.WalSuffix) : null;
         return OpenWithWal(db, wal);
     }
 
@@ -67,7 +67,7 @@ public sealed class SqliteFile
     public static SqliteFile OpenWithWal(byte[] db, byte[]? wal)
     {
         if (wal == null || wal.Length == 0) return Open(db);
-        if (!HasHeader(db)) throw new InvalidDataException(bl.bs._Not_a_SQLite_database());
+        if (!HasHeader(db)) throw new InvalidDataException(SqliteFileText.NotADatabase);
         var rep = SqliteWal.Apply(db, wal);
         int pageSize = BinaryPrimitives.ReadUInt16BigEndian(db.AsSpan(16)) is var raw && raw == 1 ? 65536 : raw;
         var olderVersions = rep.OlderPageVersions.Where(static b => b[0] == 0x0D).ToList();   // table leaf pages only
@@ -79,7 +79,7 @@ public sealed class SqliteFile
         int firstSidecarPage = (int)(rep.Database.Length / pageSize) + 1;
         for (int i = 0; i < olderVersions.Count; i++) f.OlderVersionPages.Add(firstSidecarPage + i);
         f.WalInfo = rep.Problem ?? $"replayed {rep.FramesApplied} frames ({rep.FramesIgnored} older-generation ignored), {olderVersions.Count} pages with older versions recovered";
-        if (rep.Problem != null) f.Problems.Add(bl.bs._WAL_replayed_partially_database_usable_from_main_file_too_() + rep.Problem);
+        if (rep.Problem != null) f.Problems.Add(SqliteFileText.WalReplayedPartially + rep.Problem);
         return f;
     }
 
@@ -99,19 +99,19 @@ public sealed class SqliteFile
         foreach (var row in TableRows(1))           // page 1 is always root of sqlite_master
         {
             if (row.Values.Length < 5) continue;
-            string type = row.Values[0].Value as string ?? bl.bs.s();
-            string name = row.Values[1].Value as string ?? bl.bs.s();
-            string tbl = row.Values[2].Value as string ?? bl.bs.s();
+            string type = row.Values[0].Value as string ?? "";
+            string name = row.Values[1].Value as string ?? "";
+            string tbl = row.Values[2].Value as string ?? "";
             long rootPage = row.Values[3].Value is long r ? r : 0;
-            string sql = row.Values[4].Value as string ?? bl.bs.s();
+            string sql = row.Values[4].Value as string ?? "";
             string[] cols; int rowIdCol;
-            if (type == bl.bs.table()) (cols, rowIdCol) = CreateTableParser.Columns(sql); else { cols = []; rowIdCol = -1; }
+            if (type == SqliteFileText.Table) (cols, rowIdCol) = CreateTableParser.Columns(sql); else { cols = []; rowIdCol = -1; }
             Schema.Add(new(type, name, tbl, rootPage, sql) { Columns = cols, RowIdColumn = rowIdCol });
         }
     }
 
     public SqliteSchemaObject? Table(string name) =>
-        Schema.FirstOrDefault(s => s.Type == bl.bs.table() && s.Name.Equals(name, StringComparison.OrdinalIgnoreCase));
+        Schema.FirstOrDefault(s => s.Type == SqliteFileText.Table && s.Name.Equals(name, StringComparison.OrdinalIgnoreCase));
 
     /// <summary>All intact rows of the table b-tree rooted at <paramref name="rootPage"/> — interior pages followed,
     /// overflow chains stitched; skips what it can't decode.</summary>
@@ -127,7 +127,7 @@ public sealed class SqliteFile
             if (!visited.Add(pno) || pno < 1 || pno > PageCount)
             {
                 // Only a child pointer beyond the file is reported; revisits are skipped silently
-                if (pno > PageCount) Problems.Add(bl.bs._Child_page_pageRef_out_of_range_skipped(pno));
+                if (pno > PageCount) Problems.Add(SqliteFileText.ChildPageOutOfRange(pno));
                 continue;
             }
             var page = Page(pno);
@@ -160,7 +160,7 @@ public sealed class SqliteFile
                 }
             }
             else
-                Problems.Add(bl.bs._Page_pageRef_not_btree_type_0x_skipped_Not_reachable_from_rootped(pno, type));
+                Problems.Add(SqliteFileText.NotATablePage(pno, type));
         }
         return rows;
     }
@@ -384,12 +384,12 @@ public static class CreateTableParser
         foreach (var raw in parts)
         {
             string p = raw.Trim();
-            string first = p.Split([' ', '\t', '\r', '\n'], 2, StringSplitOptions.RemoveEmptyEntries).FirstOrDefault() ?? bl.bs.s();
+            string first = p.Split([' ', '\t', '\r', '\n'], 2, StringSplitOptions.RemoveEmptyEntries).FirstOrDefault() ?? "";
             string kw = first.ToUpperInvariant();
             if (kw is "PRIMARY" or "FOREIGN" or "UNIQUE" or "CHECK" or "CONSTRAINT" or "") continue;
             string col = first.Trim('"', '`', '[', ']', '\'');
-            string rest = p.Length > first.Length ? p[first.Length..].ToUpperInvariant() : bl.bs.s();
-            if (System.Text.RegularExpressions.Regex.IsMatch(rest, bl.bs._PRIMARY_KEY_bsAUTOINCREMENT_b())) rowIdCol = cols.Count;
+            string rest = p.Length > first.Length ? p[first.Length..].ToUpperInvariant() : "";
+            if (System.Text.RegularExpressions.Regex.IsMatch(rest, SqliteFileText.IntegerPrimaryKey)) rowIdCol = cols.Count;
             cols.Add(col);
         }
         return (cols.ToArray(), rowIdCol);
