@@ -20,15 +20,15 @@ public sealed class AdbClient
     public string AdbPath { get; }
 
     public AdbClient(string? adbPath = null) =>
-        AdbPath = adbPath ?? Locate() ?? throw new FileNotFoundException(Process.Constants.l());
+        AdbPath = adbPath ?? Locate() ?? throw new FileNotFoundException(Process.Constants.AdbNotFound);
 
     public static string? Locate()
     {
         var beside = AppContext.BaseDirectory;
         var bundled = new[]
         {
-            Path.Combine(beside, Process.Constants.M(), Process.Constants.m()),
-            Path.Combine(beside, Process.Constants.m()),
+            Path.Combine(beside, Process.Constants.PlatformToolsFolder, Process.Constants.AdbExe),
+            Path.Combine(beside, Process.Constants.AdbExe),
         };
         foreach (var candidate in bundled)
         {
@@ -36,14 +36,12 @@ public sealed class AdbClient
                 return candidate;
         }
 
-        var env = Environment.GetEnvironmentVariable(Process.Constants.N()) ?? Process.Constants.n();
-        var separator = Path.PathSeparator;
-        var dirs = env.Split(separator);
-        foreach (var rawDir in dirs)
+        var env = Environment.GetEnvironmentVariable(Process.Constants.PathVariable) ?? "";
+        foreach (var rawDir in env.Split(Path.PathSeparator))
         {
             try
             {
-                var exe = Path.Combine(rawDir.Trim('"'), Process.Constants.m());
+                var exe = Path.Combine(rawDir.Trim('"'), Process.Constants.AdbExe);
                 if (File.Exists(exe))
                     return exe;
             }
@@ -71,9 +69,9 @@ public sealed class AdbClient
             psi.ArgumentList.Add(a);
 
         using var process = System.Diagnostics.Process.Start(psi)
-                            ?? throw new InvalidOperationException(Process.Constants.O());
+                            ?? throw new InvalidOperationException(Process.Constants.AdbNotStarted);
         var stderrTask = process.StandardError.ReadToEndAsync(ct);
-        string stdoutText = Process.Constants.n();
+        string stdoutText = "";
 
         var stdoutTask = binaryOut != null
             ? process.StandardOutput.BaseStream.CopyToAsync(binaryOut, ct)
@@ -90,7 +88,7 @@ public sealed class AdbClient
             {
             }
 
-            return new AdbResult(-1, Process.Constants.n(), Process.Constants.o());
+            return new AdbResult(-1, "", Process.Constants.AdbTimedOut);
         }
 
         stdoutTask.Wait(ct); // stdout is read concurrently so a large payload never blocks the pipe
@@ -114,7 +112,7 @@ public sealed class AdbClient
             psi.ArgumentList.Add(a);
 
         using var process = System.Diagnostics.Process.Start(psi)
-                            ?? throw new InvalidOperationException(Process.Constants.O());
+                            ?? throw new InvalidOperationException(Process.Constants.AdbNotStarted);
         var stderrTask = process.StandardError.ReadToEndAsync(ct);
         var token = ct.Register(() =>
         {
@@ -161,14 +159,14 @@ public sealed class AdbClient
 
     /// <summary>runs command on the given device through adb shell, passed as one separate argument.</summary>
     public AdbResult Shell(string serial, string command, TimeSpan? timeout = null) =>
-        Run([Process.Constants.P(), serial, Process.Constants.p(), command],
+        Run([Process.Constants.ArgSerial, serial, Process.Constants.CmdShell, command],
             timeout ?? TimeSpan.FromMinutes(2));
 
     /// <summary>single-quote a value for inclusion in an adb shell command string.</summary>
-    public static string Quote(string s) => Process.Constants.Q() + s.Replace(Process.Constants.Q(), Process.Constants.q()) + Process.Constants.Q();
+    public static string Quote(string s) => Process.Constants.Quote + s.Replace(Process.Constants.Quote, Process.Constants.QuoteEscaped) + Process.Constants.Quote;
 
     public List<AdbDevice> Devices() =>
-        ParseDevices(Run([Process.Constants.R(), Process.Constants.r()], TimeSpan.FromSeconds(20)).StdOut);
+        ParseDevices(Run([Process.Constants.CmdDevices, Process.Constants.ArgLong], TimeSpan.FromSeconds(20)).StdOut);
 
     /// <summary>isolated parsing so device list output can be unit-tested with no device attached.</summary>
     public static List<AdbDevice> ParseDevices(string output)
@@ -176,22 +174,22 @@ public sealed class AdbClient
         var devices = new List<AdbDevice>();
         foreach (var raw in output.Split('\n').Select(s => s.Trim()))
         {
-            if (raw.Length == 0 || raw.StartsWith(Process.Constants.S()) || raw.StartsWith('*'))
+            if (raw.Length == 0 || raw.StartsWith(Process.Constants.DevicesBanner) || raw.StartsWith('*'))
                 continue; // banners like `* daemon started successfully`
             var parts = raw.Split((char[])null!, StringSplitOptions.RemoveEmptyEntries);
             if (parts.Length < 2)
                 continue;
-            var state = parts[1] == Process.Constants.s() && parts.Length > 2 ? Process.Constants.b() : parts[1];
+            var state = parts[1] == Process.Constants.NoPermissionsFirstWord && parts.Length > 2 ? Process.Constants.StateNoPermissions : parts[1];
             devices.Add(new AdbDevice(parts[0], state,
-                Field(Process.Constants.T(), parts) ?? Process.Constants.n(),
-                Field(Process.Constants.t(), parts) ?? Process.Constants.n()));
+                Field(Process.Constants.FieldModel, parts) ?? "",
+                Field(Process.Constants.FieldProduct, parts) ?? ""));
         }
 
         return devices;
 
         static string? Field(string key, string[] segments)
         {
-            var hit = segments.FirstOrDefault(p => p.StartsWith(key + Process.Constants.aM()));
+            var hit = segments.FirstOrDefault(p => p.StartsWith(key + Process.Constants.FieldSeparator));
             return hit is null ? null : hit[(key.Length + 1)..].Replace('_', ' ');
         }
     }
