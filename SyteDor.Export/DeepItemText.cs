@@ -1,28 +1,28 @@
 namespace SyteDor.Export;
 
 /// <summary>DeepItem's labels.</summary>
-internal static class Tx
+internal static class DeepItemText
 {
     // whether the item is still on the phone
-    internal const string Nm = "Deleted from the phone";
-    internal const string Nn = "No longer on the phone";
-    internal const string Np = "Still on the phone";
-    internal const string Ns = "Not compared";
+    internal const string DeletedFromPhone = "Deleted from the phone";
+    internal const string NoLongerOnPhone = "No longer on the phone";
+    internal const string StillOnPhone = "Still on the phone";
+    internal const string NotCompared = "Not compared";
 
     // where it came from
-    internal const string Ss = "Gallery";
-    internal const string So = "Messaging app";
-    internal const string Sq = "Memory card";
-    internal const string Su = "Other app or drive";
+    internal const string Gallery = "Gallery";
+    internal const string MessagingApp = "Messaging app";
+    internal const string MemoryCard = "Memory card";
+    internal const string OtherApp = "Other app or drive";
 
     // how it was found
-    internal const string Tq = "Cached copy";
-    internal const string Tr = "Embedded in a file";
-    internal const string Tp = "Carved from raw data";
+    internal const string CachedCopy = "Cached copy";
+    internal const string Embedded = "Embedded in a file";
+    internal const string Carved = "Carved from raw data";
 
     // saved file names: <origin>_<hash><extension>
-    internal const string Tt = "database";
-    internal const string Tu = "carved";
-    internal const string Tv = "recovered";
-    internal const string Tw = "_";
+    internal const string DatabaseName = "database";
+    internal const string CarvedName = "carved";
+    internal const string RecoveredName = "recovered";
+    internal const string NameSeparator = "_";
 }

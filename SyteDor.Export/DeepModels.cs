@@ -18,18 +18,18 @@ public sealed record DeepItem(
 
     /// <summary>Describes whether the item is still on the phone.</summary>
     public string PhoneText => NotOnPhone is { } x
-        ? x ? (Source is DeepSource.Gallery or DeepSource.MemoryCard ? Tx.Nm : Tx.Nn) : Tx.Np
-        : Tx.Ns;
+        ? x ? (Source is DeepSource.Gallery or DeepSource.MemoryCard ? DeepItemText.DeletedFromPhone : DeepItemText.NoLongerOnPhone) : DeepItemText.StillOnPhone
+        : DeepItemText.NotCompared;
 
     /// <summary>What kind of place this came out of, as the case file reports it.</summary>
     public DeepSource Source => DeepScan.SourceOf(Container?.Path, Origin);
 
     /// <summary>The word the UI can translate, alongside the raw case-file value.</summary>
     public string SourceText => Source switch {
-        DeepSource.Gallery => Tx.Ss,
-        DeepSource.Messaging => Tx.So,
-        DeepSource.MemoryCard => Tx.Sq,
-        _ => Tx.Su, };
+        DeepSource.Gallery => DeepItemText.Gallery,
+        DeepSource.Messaging => DeepItemText.MessagingApp,
+        DeepSource.MemoryCard => DeepItemText.MemoryCard,
+        _ => DeepItemText.OtherApp, };
 
     public string Kind   => Media.Kind;
     public bool IsPhoto  => Media.IsPhoto;
@@ -38,20 +38,20 @@ public sealed record DeepItem(
 
     /// <summary>Where this turned up from the scanner's point of view — cached copy, embedded in a document, or freed.</summary>
     public string OriginText => Origin switch {
-        DeepOrigin.CacheCopy => Tx.Tq,
-        DeepOrigin.Embedded  => Tx.Tr,
-        _                    => Tx.Tp,
+        DeepOrigin.CacheCopy => DeepItemText.CachedCopy,
+        DeepOrigin.Embedded  => DeepItemText.Embedded,
+        _                    => DeepItemText.Carved,
     };
 
     /// <summary>A sensible file name when the user wants to keep a recovered item.</summary>
     public string SuggestedName {
         get {
             string n = Origin switch {
-                DeepOrigin.Database    => Tx.Tt,
-                DeepOrigin.FreeSpace   => Tx.Tu,
-                _                      => Tx.Tv,
+                DeepOrigin.Database    => DeepItemText.DatabaseName,
+                DeepOrigin.FreeSpace   => DeepItemText.CarvedName,
+                _                      => DeepItemText.RecoveredName,
             };
-            return $"{n}{Tx.Tw}{Hash[..10]}{Media.Extension}";
+            return $"{n}{DeepItemText.NameSeparator}{Hash[..10]}{Media.Extension}";
         }
     }
 
