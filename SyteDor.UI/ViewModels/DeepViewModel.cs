@@ -34,7 +34,7 @@ public sealed class DeepViewModel : ObservableObject, IRefreshable, IDisposable
     private bool showVideos = true;
     private bool hideSmall = true;
     private bool onlyDeleted;
-    private readonly IReadOnlyList<string> sources = ["Phone", "Disk image", UiStrings.RawDeviceNodes, UiStrings.Compare, "All"];
+    private readonly IReadOnlyList<string> sources = ["Phone", "Disk image", UiStrings.SourceDrive, UiStrings.SourceBackup, "All"];
     private string sourceFilter = "All";
     private string summary = string.Empty;
     private DeepItem? selected;
@@ -144,11 +144,11 @@ public sealed class DeepViewModel : ObservableObject, IRefreshable, IDisposable
         {
             matches = item.Source == DeepSource.DiskImage;
         }
-        else if (filter == UiStrings.RawDeviceNodes)
+        else if (filter == UiStrings.SourceDrive)
         {
             matches = item.Source == DeepSource.RawDevice;
         }
-        else if (filter == UiStrings.Compare)
+        else if (filter == UiStrings.SourceBackup)
         {
             matches = item.Source == DeepSource.Backup;
         }
@@ -237,7 +237,7 @@ public sealed class DeepViewModel : ObservableObject, IRefreshable, IDisposable
         }
         catch (Exception h) when (h is IOException or InvalidOperationException or System.ComponentModel.Win32Exception or JsonException)
         {
-            Status = UiStrings.Couldnot_enumerate_drives__k19886d + h.Message;
+            Status = UiStrings.CouldNotListDrives + h.Message;
         }
 
         SelectedDisk = Disks.FirstOrDefault(static d => d.Removable) ?? Disks.FirstOrDefault();
@@ -280,7 +280,7 @@ public sealed class DeepViewModel : ObservableObject, IRefreshable, IDisposable
             var token = cancellation.Token;
             var result = await Task.Run(() => scan(progress, token));
             found = result.Items.OrderBy(static d => d.Source).ThenByDescending(static d => (long)d.Media.Width * d.Media.Height).ThenByDescending(static d => d.Size).ToList();
-            caseFolder.Log.Info(UiStrings.Deep, $"{Status}{UiStrings.__k287c4}{result.FilesExamined:N0}{UiStrings.files____ed075}{result.BytesScanned:N0} {UiStrings.bytes}");
+            caseFolder.Log.Info(UiStrings.Deep, $"{Status}{UiStrings.CountsOpen}{result.FilesExamined:N0}{UiStrings.FilesSeparator}{result.BytesScanned:N0} {UiStrings.BytesClose}");
             session.Note(Status);
         }
         catch (OperationCanceledException)
@@ -289,7 +289,7 @@ public sealed class DeepViewModel : ObservableObject, IRefreshable, IDisposable
         }
         catch (Exception r) when (r is IOException or UnauthorizedAccessException or InvalidOperationException)
         {
-            Status = UiStrings.Scan_failed_ + r.Message;
+            Status = UiStrings.ScanFailed + r.Message;
             caseFolder.Log.Error(UiStrings.Deep, r.Message);
         }
         finally
@@ -303,7 +303,7 @@ public sealed class DeepViewModel : ObservableObject, IRefreshable, IDisposable
     private async Task PhoneScanAsync()
     {
         var source = session.Source!;
-        var working = Path.Combine(session.EnsureCase().Working, UiStrings.deepscan);
+        var working = Path.Combine(session.EnsureCase().Working, UiStrings.DeepScanFolder);
         var hasher = session.Hasher;
         var files = session.Result?.Files;
         await RunAsync((progress, token) =>
@@ -338,7 +338,7 @@ public sealed class DeepViewModel : ObservableObject, IRefreshable, IDisposable
         var h = SelectedDisk!;
         if (!IsAdmin)
         {
-            session.Ui.Inform(UiStrings.Administrator_required, UiStrings.Dumping_a_physical_drive_needs_administra);
+            session.Ui.Inform(UiStrings.AdministratorRequired, UiStrings.DriveNeedsAdministrator);
             return;
         }
 
@@ -353,20 +353,20 @@ public sealed class DeepViewModel : ObservableObject, IRefreshable, IDisposable
             return;
         }
 
-        session.EnsureCase().Log.Info(UiStrings.Deep, UiStrings.Scanning__k22d1b2 + h.Display);
+        session.EnsureCase().Log.Info(UiStrings.Deep, UiStrings.Scanning + h.Display);
         await RunAsync((j, k) => DeepScan.ScanDisk(disk, h.Model, j, k), disk);
     }
 
     private async Task ImageScanAsync()
     {
-        var h = session.Ui.PickFile(UiStrings.Deep_scan_image, UiStrings.Image_ + DeepScan.ImageFilter + UiStrings._All_file_s__07f361);
+        var h = session.Ui.PickFile(UiStrings.ChooseImage, UiStrings.ImageFilterName + DeepScan.ImageFilter + UiStrings.AllFilesFilter);
         if (h is null)
         {
             return;
         }
 
         var stream = RawDiskStream.OpenImage(h);
-        session.EnsureCase().Log.Info(UiStrings.Deep, UiStrings.Scanning___5cc69a + h);
+        session.EnsureCase().Log.Info(UiStrings.Deep, UiStrings.ScanningImage + h);
         await RunAsync((j, k) => DeepScan.ScanDisk(stream, Path.GetFileName(h), j, k), stream);
     }
 
@@ -418,15 +418,15 @@ public sealed class DeepViewModel : ObservableObject, IRefreshable, IDisposable
 
         List<DeepItem> items = Items.ToList();
         var h = session.EnsureCase();
-        var j = Path.Combine(h.Recovered, UiStrings.deleted_ + DateTime.Now.ToString(UiStrings.yyyyMMdd_HHmmss));
+        var j = Path.Combine(h.Recovered, UiStrings.SavedFolderPrefix + DateTime.Now.ToString(UiStrings.SavedFolderStamp));
         Busy = true;
-        Status = $"{UiStrings.Saving}{items.Count:N0}{UiStrings.__k3e735}";
+        Status = $"{UiStrings.Saving}{items.Count:N0}{UiStrings.ItemsEllipsis}";
         var source = session.Source;
         Stream? disk = scanStream;
         try
         {
             var (saved, failed) = await Task.Run(() => DeepScan.Save(items, j, source, disk));
-            Status = $"{UiStrings.Wrote_}{saved:N0} {UiStrings.Item_to_2}{j}{(failed > 0 ? $" · {UiStrings.failed_} {failed}" : string.Empty)}";
+            Status = $"{UiStrings.Wrote}{saved:N0} {UiStrings.ItemsTo}{j}{(failed > 0 ? $" · {UiStrings.Failed} {failed}" : string.Empty)}";
             h.Log.Info(UiStrings.Deep, Status);
             session.Ui.OpenPath(j);
         }

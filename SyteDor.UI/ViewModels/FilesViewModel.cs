@@ -21,20 +21,20 @@ public sealed class FilesViewModel : ObservableObject, IRefreshable
     /// <summary>"All" plus one entry per media category.</summary>
     public IReadOnlyList<string> Categories { get; } = new[]
     {
-        Text.Str("cat_all"), Text.Str("cat_images"), Text.Str("cat_video"),
-        Text.Str("cat_audio"), Text.Str("cat_messaging"), Text.Str("cat_other"),
+        Text.Str("cat_all"), Text.Str("cat_photos"), Text.Str("cat_videos"),
+        Text.Str("cat_audio"), Text.Str("cat_documents"), Text.Str("cat_archives"),
     };
 
     /// <summary>"All" plus the three copy states.</summary>
     public IReadOnlyList<string> States { get; } = new[]
     {
-        Text.Str("state_all"), Text.Str("state_analyzed"),
-        Text.Str("state_missing"), Text.Str("state_skipped"),
+        Text.Str("state_all"), Text.Str("state_thumbnail"),
+        Text.Str("state_recycle_bin"), Text.Str("state_present"),
     };
 
     private string category = Text.Str("cat_all");
     private string state = Text.Str("state_all");
-    private string search = Text.Str("str_8d224a");
+    private string search = "";
 
     /// <summary>What the DataGrid binds to.</summary>
     public ObservableCollection<PhoneMediaFile> Items => visible;
@@ -123,9 +123,9 @@ public sealed class FilesViewModel : ObservableObject, IRefreshable
             ? PreviewPath
             : null;
 
-    private string summary = Text.Str("str_8d224a");
+    private string summary = "";
 
-    private string shown = Text.Str("str_8d224a");
+    private string shown = "";
 
     public string Summary { get => summary; private set => summary = value; }
 
@@ -147,7 +147,7 @@ public sealed class FilesViewModel : ObservableObject, IRefreshable
         var all = session.Result?.Files;
         if (all == null)
         {
-            Summary = Text.Str("str_af80ca");
+            Summary = Text.Str("no_scan");
         }
         else
         {
@@ -155,10 +155,10 @@ public sealed class FilesViewModel : ObservableObject, IRefreshable
             // number that changes as you type in the search box teaches the
             // wrong thing about what the numbers mean.
             int N(FileCategory c) => all.Count(f => f.Category == c && f.State == FileState.Present);
-            Summary = text_8dfdb4.R(N(FileCategory.Photo)) + text_4fc02c.R(N(FileCategory.Video)) + text_45b6db.R(N(FileCategory.Audio)) + text_f2062b.R(N(FileCategory.Document)) +
-                      text_0418e8.R(all.Count(f => f.State == FileState.Thumbnail)) +
-                      text_b18aa9.R(all.Count(f => f.State == FileState.RecycleBin)) +
-                      text_5996e3.R(
+            Summary = Text.Photos(N(FileCategory.Photo)) + Text.Videos(N(FileCategory.Video)) + Text.Audio(N(FileCategory.Audio)) + Text.Documents(N(FileCategory.Document)) +
+                      Text.Thumbnails(all.Count(f => f.State == FileState.Thumbnail)) +
+                      Text.RecycleBin(all.Count(f => f.State == FileState.RecycleBin)) +
+                      Text.InAll(
                           FormatSize(all.Sum(f => f.File.Size)));
         }
         OnPropertyChanged(nameof(Summary));
@@ -187,18 +187,18 @@ public sealed class FilesViewModel : ObservableObject, IRefreshable
 
         var cat = Category switch
         {
-            var c when c == Text.Str("cat_images") => (FileCategory?)FileCategory.Photo,
-            var c when c == Text.Str("cat_video") => FileCategory.Video,
+            var c when c == Text.Str("cat_photos") => (FileCategory?)FileCategory.Photo,
+            var c when c == Text.Str("cat_videos") => FileCategory.Video,
             var c when c == Text.Str("cat_audio") => FileCategory.Audio,
-            var c when c == Text.Str("cat_messaging") => FileCategory.Document,
-            var c when c == Text.Str("cat_other") => FileCategory.Archive,
+            var c when c == Text.Str("cat_documents") => FileCategory.Document,
+            var c when c == Text.Str("cat_archives") => FileCategory.Archive,
             _ => null,
         };
         var st = State switch
         {
-            var s when s == Text.Str("state_analyzed") => (FileState?)FileState.Thumbnail,
-            var s when s == Text.Str("state_missing") => FileState.RecycleBin,
-            var s when s == Text.Str("state_skipped") => FileState.Present,
+            var s when s == Text.Str("state_thumbnail") => (FileState?)FileState.Thumbnail,
+            var s when s == Text.Str("state_recycle_bin") => FileState.RecycleBin,
+            var s when s == Text.Str("state_present") => FileState.Present,
             _ => null
         };
         var filtered = all.Where(f =>
@@ -208,8 +208,8 @@ public sealed class FilesViewModel : ObservableObject, IRefreshable
 
         foreach (var f in filtered.Take(Cap)) visible.Add(f);
         Shown = filtered.Count <= Cap
-            ? text_ccd7be.R(filtered.Count)
-            : text_8dbd19.R(filtered.Count);
+            ? Text.Shown(filtered.Count)
+            : Text.FirstShown(filtered.Count);
         OnPropertyChanged(nameof(Shown));
     }
 
@@ -221,7 +221,7 @@ public sealed class FilesViewModel : ObservableObject, IRefreshable
         var src = session.Source;
         if (src == null) return;
 
-        var dest = Path.Combine(session.EnsureCase().Working, text_ef18a6.R(), Convert.ToHexString(SHA1.HashData(Encoding.UTF8.GetBytes(f.File.Path)))[..16] + Path.GetExtension(f.DisplayName));
+        var dest = Path.Combine(session.EnsureCase().Working, Text.PreviewsFolder, Convert.ToHexString(SHA1.HashData(Encoding.UTF8.GetBytes(f.File.Path)))[..16] + Path.GetExtension(f.DisplayName));
         var ok = File.Exists(dest) || (f.File.Size <= 64L << 20 && await Task.Run(() => src.CopyTo(f.File, dest)));
 
         if (Selected == f) PreviewPath = ok ? dest : null;
