@@ -235,9 +235,9 @@ public sealed class DeepViewModel : ObservableObject, IRefreshable, IDisposable
                 Disks.Add(d);
             }
         }
-        catch (Exception h) when (h is IOException or InvalidOperationException or System.ComponentModel.Win32Exception or JsonException)
+        catch (Exception e) when (e is IOException or InvalidOperationException or System.ComponentModel.Win32Exception or JsonException)
         {
-            Status = UiStrings.CouldNotListDrives + h.Message;
+            Status = UiStrings.CouldNotListDrives + e.Message;
         }
 
         SelectedDisk = Disks.FirstOrDefault(static d => d.Removable) ?? Disks.FirstOrDefault();
@@ -273,7 +273,7 @@ public sealed class DeepViewModel : ObservableObject, IRefreshable, IDisposable
         Refilter();
         Busy = true;
         cancellation = new CancellationTokenSource();
-        var progress = new Progress<string>(k => Status = k);
+        var progress = new Progress<string>(line => Status = line);
         var caseFolder = session.EnsureCase();
         try
         {
@@ -287,10 +287,10 @@ public sealed class DeepViewModel : ObservableObject, IRefreshable, IDisposable
         {
             Status = UiStrings.Stopped;
         }
-        catch (Exception r) when (r is IOException or UnauthorizedAccessException or InvalidOperationException)
+        catch (Exception e) when (e is IOException or UnauthorizedAccessException or InvalidOperationException)
         {
-            Status = UiStrings.ScanFailed + r.Message;
-            caseFolder.Log.Error(UiStrings.Deep, r.Message);
+            Status = UiStrings.ScanFailed + e.Message;
+            caseFolder.Log.Error(UiStrings.Deep, e.Message);
         }
         finally
         {
@@ -335,7 +335,7 @@ public sealed class DeepViewModel : ObservableObject, IRefreshable, IDisposable
 
     private async Task DiskScanAsync()
     {
-        var h = SelectedDisk!;
+        var drive = SelectedDisk!;
         if (!IsAdmin)
         {
             session.Ui.Inform(UiStrings.AdministratorRequired, UiStrings.DriveNeedsAdministrator);
@@ -345,29 +345,29 @@ public sealed class DeepViewModel : ObservableObject, IRefreshable, IDisposable
         Stream disk;
         try
         {
-            disk = RawDiskStream.OpenDisk(h.Number, h.Size);
+            disk = RawDiskStream.OpenDisk(drive.Number, drive.Size);
         }
-        catch (UnauthorizedAccessException p)
+        catch (UnauthorizedAccessException e)
         {
-            Status = p.Message;
+            Status = e.Message;
             return;
         }
 
-        session.EnsureCase().Log.Info(UiStrings.Deep, UiStrings.Scanning + h.Display);
-        await RunAsync((j, k) => DeepScan.ScanDisk(disk, h.Model, j, k), disk);
+        session.EnsureCase().Log.Info(UiStrings.Deep, UiStrings.Scanning + drive.Display);
+        await RunAsync((progress, token) => DeepScan.ScanDisk(disk, drive.Model, progress, token), disk);
     }
 
     private async Task ImageScanAsync()
     {
-        var h = session.Ui.PickFile(UiStrings.ChooseImage, UiStrings.ImageFilterName + DeepScan.ImageFilter + UiStrings.AllFilesFilter);
-        if (h is null)
+        var image = session.Ui.PickFile(UiStrings.ChooseImage, UiStrings.ImageFilterName + DeepScan.ImageFilter + UiStrings.AllFilesFilter);
+        if (image is null)
         {
             return;
         }
 
-        var stream = RawDiskStream.OpenImage(h);
-        session.EnsureCase().Log.Info(UiStrings.Deep, UiStrings.ScanningImage + h);
-        await RunAsync((j, k) => DeepScan.ScanDisk(stream, Path.GetFileName(h), j, k), stream);
+        var stream = RawDiskStream.OpenImage(image);
+        session.EnsureCase().Log.Info(UiStrings.Deep, UiStrings.ScanningImage + image);
+        await RunAsync((progress, token) => DeepScan.ScanDisk(stream, Path.GetFileName(image), progress, token), stream);
     }
 
     /// <summary>
@@ -417,18 +417,18 @@ public sealed class DeepViewModel : ObservableObject, IRefreshable, IDisposable
         }
 
         List<DeepItem> items = Items.ToList();
-        var h = session.EnsureCase();
-        var j = Path.Combine(h.Recovered, UiStrings.SavedFolderPrefix + DateTime.Now.ToString(UiStrings.SavedFolderStamp));
+        var kase = session.EnsureCase();
+        var folder = Path.Combine(kase.Recovered, UiStrings.SavedFolderPrefix + DateTime.Now.ToString(UiStrings.SavedFolderStamp));
         Busy = true;
         Status = $"{UiStrings.Saving}{items.Count:N0}{UiStrings.ItemsEllipsis}";
         var source = session.Source;
         Stream? disk = scanStream;
         try
         {
-            var (saved, failed) = await Task.Run(() => DeepScan.Save(items, j, source, disk));
-            Status = $"{UiStrings.Wrote}{saved:N0} {UiStrings.ItemsTo}{j}{(failed > 0 ? $" · {UiStrings.Failed} {failed}" : string.Empty)}";
-            h.Log.Info(UiStrings.Deep, Status);
-            session.Ui.OpenPath(j);
+            var (saved, failed) = await Task.Run(() => DeepScan.Save(items, folder, source, disk));
+            Status = $"{UiStrings.Wrote}{saved:N0} {UiStrings.ItemsTo}{folder}{(failed > 0 ? $" · {UiStrings.Failed} {failed}" : string.Empty)}";
+            kase.Log.Info(UiStrings.Deep, Status);
+            session.Ui.OpenPath(folder);
         }
         finally
         {
