@@ -39,12 +39,12 @@ public static class WhatsAppExporter
 
         var sb = new StringBuilder();
         sb.Append(PAGE_HEAD);
-        sb.Append($"<h1>{A(title)}</h1><div class='meta'>{A(caseLine)}</div><input class='search' type='search' placeholder='Search messages'><div class='toc'>");
+        sb.Append($"<h1>{Escape(title)}</h1><div class='meta'>{Escape(caseLine)}</div><input class='search' type='search' placeholder='Search messages'><div class='toc'>");
         for (int i = 0; i < chats.Count; i++)
         {
             var (key, list) = chats[i];
             int recovered = list.Count(d => d.Origin != MessageOrigin.Live);
-            sb.Append($"<a href='#c{i}' id='t{i}'>{(i == 0 ? "● " : "")}{A(key.ChatName)}</a><span class='p'>{list.Count} messages" +
+            sb.Append($"<a href='#c{i}' id='t{i}'>{(i == 0 ? "● " : "")}{Escape(key.ChatName)}</a><span class='p'>{list.Count} messages" +
                       $"{(recovered > 0 ? $" ({recovered} restored)" : "")}</span>");
         }
         sb.Append("<div class='legend'>Sources: " +
@@ -58,22 +58,22 @@ public static class WhatsAppExporter
         for (int ci = 0; ci < chats.Count; ci++)
         {
             var (key, list) = chats[ci];
-            sb.Append($"<div class='chat' id='c{ci}'><div class='chat-h'>{(ci == 0 ? "● " : "")}{A(key.ChatName)} <span class='cnt'>{A(key.ChatJid)}</span></div>");
+            sb.Append($"<div class='chat' id='c{ci}'><div class='chat-h'>{(ci == 0 ? "● " : "")}{Escape(key.ChatName)} <span class='cnt'>{Escape(key.ChatJid)}</span></div>");
             foreach (var m in list)
             {
                 string cls = "msg" + (m.FromMe ? " mine" : "")
                     + (m.Origin is MessageOrigin.DeletedRecord or MessageOrigin.RevokedForEveryone ? " om" : m.Origin == MessageOrigin.BackupDeleted ? " or" : "");
                 sb.Append($"<div class='{cls}' data-r='{(m.Origin != MessageOrigin.Live ? 1 : 0)}'>");
                 if (OriginLabel(m.Origin) is { Length: > 0 } origin)
-                    sb.Append($"<div class='who'>{A(origin)}{(m.Confidence != "Obvious" ? " · " + A(m.Confidence) : "")}</div>");
+                    sb.Append($"<div class='who'>{Escape(origin)}{(m.Confidence != "Obvious" ? " · " + Escape(m.Confidence) : "")}</div>");
                 if (!m.FromMe && m.SenderJid is not null && key.ChatJid.EndsWith("@g.us"))
-                    sb.Append($"<div class='sender'>from {A(m.SenderJid)}</div>");
-                if (!string.IsNullOrEmpty(m.Text)) sb.Append($"<div class='t'>{A(m.Text).Replace("\n", "<br>")}</div>");
+                    sb.Append($"<div class='sender'>from {Escape(m.SenderJid)}</div>");
+                if (!string.IsNullOrEmpty(m.Text)) sb.Append($"<div class='t'>{Escape(m.Text).Replace("\n", "<br>")}</div>");
                 else if (m.Origin == MessageOrigin.RevokedForEveryone) sb.Append("<div class='t ghost'>(contenuto revocato e non piú disponibile)</div>");
                 if (m.MediaPath is not null || m.Type is 1 or 2 or 3 or 9 or 13 or 20)
-                    sb.Append($"<div class='med'>[{A(m.TypeText)}] {A(m.MediaPath)}</div>");
+                    sb.Append($"<div class='med'>[{Escape(m.TypeText)}] {Escape(m.MediaPath)}</div>");
                 sb.Append($"<div class='when'>{m.Time:yyyy-MM-dd HH:mm:ss}" +
-                          $"{(m.Note is not null && m.Origin != MessageOrigin.Live ? " · " + A(m.Note) : "")}</div></div>");
+                          $"{(m.Note is not null && m.Origin != MessageOrigin.Live ? " · " + Escape(m.Note) : "")}</div></div>");
             }
             sb.Append("</div>");
         }
@@ -81,7 +81,7 @@ public static class WhatsAppExporter
         File.WriteAllText(path, sb.ToString(), new UTF8Encoding(false));
     }
 
-    internal static string A(string? s) => WebUtility.HtmlEncode(s ?? "");
+    internal static string Escape(string? s) => WebUtility.HtmlEncode(s ?? "");
 
     private const string PAGE_HEAD = """
 <!DOCTYPE html><html lang="en"><head><meta charset="utf-8"><title>recovery WhatsApp — SyteDor</title>

@@ -18,8 +18,8 @@ public static class ScanReport
         var s = new StringBuilder();
         var di = r.Device;
         s.Append(Strings.CssVars);
-        s.Append($"<header><h1>{E(Branding.ProductName)}</h1><p class=\"muted\">{E(Strings.SubtitleReport)} · " +
-                 $"{E(Branding.RecoveryBrand)} · {E(Branding.Company)} · {E(Strings.SiteUrl)}</p></header>");
+        s.Append($"<header><h1>{Escape(Branding.ProductName)}</h1><p class=\"muted\">{Escape(Strings.SubtitleReport)} · " +
+                 $"{Escape(Branding.RecoveryBrand)} · {Escape(Branding.Company)} · {Escape(Strings.SiteUrl)}</p></header>");
         s.Append("<table class=\"info\">");
         Row(Strings.Case, c.Info.CaseId); Row(Strings.Client, c.Info.CustomerName); Row(Strings.Phone, c.Info.PhoneNumber);
         Row(Strings.Device, di.Display.Length > 0 ? di.Display : (c.Info.DeviceBrand + " " + c.Info.DeviceModel).Trim());
@@ -43,7 +43,7 @@ public static class ScanReport
         if (r.Limits.Count > 0)
         {
             s.Append($"<h2>{Strings.WhatWasNotRetrieved}</h2><ul>");
-            foreach (var m in r.Limits) s.Append($"<li>{E(m)}</li>");
+            foreach (var m in r.Limits) s.Append($"<li>{Escape(m)}</li>");
             s.Append("</ul>");
         }
         var topChats = r.Messages.GroupBy(d => d.ChatName).Select(x => (Chat: x.Key, N: x.Count(), Del: x.Count(d => d.Origin is MessageOrigin.DeletedRecord or MessageOrigin.BackupDeleted), Notices: x.Count(d => d.Origin == MessageOrigin.RevokedForEveryone)))
@@ -51,25 +51,25 @@ public static class ScanReport
         if (topChats.Count > 0)
         {
             s.Append($"<h2>{Strings.ConversationsWithDeletedMessages}</h2><table><tr><th>{Strings.CConversation}</th><th>{Strings.CWa}</th><th>{Strings.CDeleted}</th><th>{Strings.CIntegrityNotices}</th></tr>");
-            foreach (var x in topChats) s.Append($"<tr><td>{E(x.Chat)}</td><td>{x.N.ToString(Strings.FmtNumber)}</td><td class=\"{(x.Del>0?"warn":"")}\">{x.Del.ToString(Strings.FmtNumber)}</td><td>{x.Notices.ToString(Strings.FmtNumber)}</td></tr>");
+            foreach (var x in topChats) s.Append($"<tr><td>{Escape(x.Chat)}</td><td>{x.N.ToString(Strings.FmtNumber)}</td><td class=\"{(x.Del>0?"warn":"")}\">{x.Del.ToString(Strings.FmtNumber)}</td><td>{x.Notices.ToString(Strings.FmtNumber)}</td></tr>");
             s.Append("</table>");
         }
         if (r.Recordings.Count > 0)
         {
             s.Append($"<h2>{Strings.RecordingsFound}</h2><table><tr><th>{Strings.CWhen}</th><th>{Strings.CTo}</th><th>{Strings.CDuration}</th><th>{Strings.CState}</th><th>{Strings.CFileName}</th></tr>");
             foreach (var x in r.Recordings.Take(300))
-                s.Append($"<tr><td>{x.When?.ToString(Strings.FmtDateTime)}</td><td>{E(x.Parsed.Contact ?? x.Parsed.Number ?? "")}</td><td>{E(x.Audio?.DurationText)}</td>" +
+                s.Append($"<tr><td>{x.When?.ToString(Strings.FmtDateTime)}</td><td>{Escape(x.Parsed.Contact ?? x.Parsed.Number ?? "")}</td><td>{Escape(x.Audio?.DurationText)}</td>" +
                          $"<td class=\"{(x.State==RecordingState.Damaged?"warn":x.State==RecordingState.Present?"ok":"")}\">" +
-                         $"{E(x.State==RecordingState.Present?Strings.RecordingMetaFound:x.State==RecordingState.Damaged?Strings.RecordingMetaInaccessible + x.Audio?.Problem:Strings.RecordingMetaOnly)}</td><td>{E(x.DisplayName)}</td></tr>");
+                         $"{Escape(x.State==RecordingState.Present?Strings.RecordingMetaFound:x.State==RecordingState.Damaged?Strings.RecordingMetaInaccessible + x.Audio?.Problem:Strings.RecordingMetaOnly)}</td><td>{Escape(x.DisplayName)}</td></tr>");
             s.Append("</table>");
         }
         s.Append("<footer>");
-        s.Append($"<p>{E(Strings.ReportFooterTagline)} · {E(Branding.Company)} · {E(Strings.DisclaimerReportIssued)}</p></footer>");
+        s.Append($"<p>{Escape(Strings.ReportFooterTagline)} · {Escape(Branding.Company)} · {Escape(Strings.DisclaimerReportIssued)}</p></footer>");
         File.WriteAllText(path, s.ToString(), new UTF8Encoding(false));
 
-        void Row(string label, string? v) { if (!string.IsNullOrWhiteSpace(v)) s.Append($"<tr><th>{E(label)}</th><td>{E(v)}</td></tr>"); }
-        void Card(string label, string value, string note, string cls = "") => s.Append($"<div class=\"card\"><div class=\"n\">{E(label)}</div><div class=\"num {cls}\">{E(value)}</div><div class=\"l\">{E(note)}</div></div>");
+        void Row(string label, string? v) { if (!string.IsNullOrWhiteSpace(v)) s.Append($"<tr><th>{Escape(label)}</th><td>{Escape(v)}</td></tr>"); }
+        void Card(string label, string value, string note, string cls = "") => s.Append($"<div class=\"card\"><div class=\"n\">{Escape(label)}</div><div class=\"num {cls}\">{Escape(value)}</div><div class=\"l\">{Escape(note)}</div></div>");
     }
 
-    internal static string E(string? s) => WebUtility.HtmlEncode(s ?? "");
+    internal static string Escape(string? s) => WebUtility.HtmlEncode(s ?? "");
 }
