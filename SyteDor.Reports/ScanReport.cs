@@ -17,27 +17,27 @@ public static class ScanReport
     {
         var s = new StringBuilder();
         var di = r.Device;
-        s.Append(Strings.CssVars);
+        s.Append(Strings.ReportHead);
         s.Append($"<header><h1>{Escape(Branding.ProductName)}</h1><p class=\"muted\">{Escape(Strings.SubtitleReport)} · " +
                  $"{Escape(Branding.RecoveryBrand)} · {Escape(Branding.Company)} · {Escape(Strings.SiteUrl)}</p></header>");
         s.Append("<table class=\"info\">");
         Row(Strings.Case, c.Info.CaseId); Row(Strings.Client, c.Info.CustomerName); Row(Strings.Phone, c.Info.PhoneNumber);
         Row(Strings.Device, di.Display.Length > 0 ? di.Display : (c.Info.DeviceBrand + " " + c.Info.DeviceModel).Trim());
         Row(Strings.Serial, di.Serial); Row(Strings.Access, di.Rooted ? Strings.RowAccessAdb : di.Serial.Length > 0 ? Strings.RowAccessAdbSn : Strings.RowAccessOther);
-        Row(Strings.Source, source); Row(Strings.Technician, c.Info.Technician); Row(Strings.Scan, DateTime.Now.ToString(Strings.FmtDateTime));
+        Row(Strings.Source, source); Row(Strings.Technician, c.Info.Technician); Row(Strings.ReportDate, DateTime.Now.ToString(Strings.FmtDateTime));
         Row(Strings.RowLicense, $"{Strings.Version} {Branding.Version} · {license.EditionName}");
         s.Append("</table>");
         s.Append($"<div class=\"grid\">");
         Card(Strings.ReportMessages, r.Messages.Count(d => d.Origin == MessageOrigin.Live).ToString(Strings.FmtNumber),
              $"{r.Chats.Count} {Strings.FChats}");
         Card(Strings.ReportDeleted, r.DeletedMessages.ToString(Strings.FmtNumber),
-             $"{r.Messages.Count(d=>d.Origin==MessageOrigin.DeletedRecord)} / {r.Messages.Count(d=>d.Origin==MessageOrigin.BackupDeleted)} {Strings.FTextAndFilesRecovered}",
+             $"{r.Messages.Count(d=>d.Origin==MessageOrigin.DeletedRecord)} / {r.Messages.Count(d=>d.Origin==MessageOrigin.BackupDeleted)} {Strings.FFreeSpaceOrBackups}",
              r.DeletedMessages > 0 ? "warn" : "");
         Card(Strings.ReportRevokedNotices, r.RevokedMessages.ToString(Strings.FmtNumber), Strings.FPlaceholderOnly);
         Card(Strings.ReportCallRecordings, r.Recordings.Count.ToString(Strings.FmtNumber),
-             $"{r.Recordings.Count(d=>d.State==RecordingState.Present)} {Strings.RecordingFound} / {r.Recordings.Count(d=>d.State==RecordingState.Damaged)} {Strings.FInaccessible}");
+             $"{r.Recordings.Count(d=>d.State==RecordingState.Present)} {Strings.FPlayable} / {r.Recordings.Count(d=>d.State==RecordingState.Damaged)} {Strings.FDamaged}");
         Card(Strings.ReportCallsInDb, r.Calls.Count.ToString(Strings.FmtNumber), $"{r.Calls.Count(d=>d.Deleted)} {Strings.FDeletedInDb}");
-        Card(Strings.ReportRawFiles, r.Media.Count.ToString(Strings.FmtNumber),
+        Card(Strings.ReportMediaFiles, r.Media.Count.ToString(Strings.FmtNumber),
              $"{r.Media.Count(d=>d.Deleted)} {Strings.FDeletedFromDb} / {r.Media.Count(d => d.Kind == Strings.KFile)} {Strings.KFile}");
         s.Append("</div>");
         if (r.Limits.Count > 0)
@@ -50,7 +50,7 @@ public static class ScanReport
                         .OrderByDescending(x => x.Del).ThenByDescending(x => x.N).Take(40).ToList();
         if (topChats.Count > 0)
         {
-            s.Append($"<h2>{Strings.ConversationsWithDeletedMessages}</h2><table><tr><th>{Strings.CConversation}</th><th>{Strings.CWa}</th><th>{Strings.CDeleted}</th><th>{Strings.CIntegrityNotices}</th></tr>");
+            s.Append($"<h2>{Strings.ConversationsWithDeletedMessages}</h2><table><tr><th>{Strings.CConversation}</th><th>{Strings.CWa}</th><th>{Strings.CDeleted}</th><th>{Strings.CRevokedNotices}</th></tr>");
             foreach (var x in topChats) s.Append($"<tr><td>{Escape(x.Chat)}</td><td>{x.N.ToString(Strings.FmtNumber)}</td><td class=\"{(x.Del>0?"warn":"")}\">{x.Del.ToString(Strings.FmtNumber)}</td><td>{x.Notices.ToString(Strings.FmtNumber)}</td></tr>");
             s.Append("</table>");
         }
@@ -60,7 +60,7 @@ public static class ScanReport
             foreach (var x in r.Recordings.Take(300))
                 s.Append($"<tr><td>{x.When?.ToString(Strings.FmtDateTime)}</td><td>{Escape(x.Parsed.Contact ?? x.Parsed.Number ?? "")}</td><td>{Escape(x.Audio?.DurationText)}</td>" +
                          $"<td class=\"{(x.State==RecordingState.Damaged?"warn":x.State==RecordingState.Present?"ok":"")}\">" +
-                         $"{Escape(x.State==RecordingState.Present?Strings.RecordingMetaFound:x.State==RecordingState.Damaged?Strings.RecordingMetaInaccessible + x.Audio?.Problem:Strings.RecordingMetaOnly)}</td><td>{Escape(x.DisplayName)}</td></tr>");
+                         $"{Escape(x.State==RecordingState.Present?Strings.RecordingPlayable:x.State==RecordingState.Damaged?Strings.RecordingDamaged + x.Audio?.Problem:Strings.RecordingInRecycleBin)}</td><td>{Escape(x.DisplayName)}</td></tr>");
             s.Append("</table>");
         }
         s.Append("<footer>");

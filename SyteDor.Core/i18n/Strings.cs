@@ -27,7 +27,7 @@ public static class Strings
     // ---- case page ----
     public const string None = "";
     public const string NoCaseSelectedYet = "No case yet: one is created when you scan or save the details.";
-    public const string Started = "Case";
+    public const string CaseCategory = "Case";
     public const string CaseDetailsSaved = "Case details saved.";
     public const string ReportSaved = "Report";
     public const string ReportSavedMessage = "Report written to ";
@@ -43,10 +43,10 @@ public static class Strings
     public const string TranscriptTitle = "WhatsApp chats";
     public const string CallsCsv = "call-log.csv";
     public const string RecordingsCsv = "call-recordings.csv";
-    public const string MediaCopy = "Phone files";
+    public const string PhoneFilesCopy = "Phone files";
     public const string RecordingsCopy = "Call recordings";
-    public const string PhoneMediaCopy = "WhatsApp media";
-    public const string EvidenceFileName = "file";
+    public const string WhatsAppMediaCopy = "WhatsApp media";
+    public const string FallbackFileName = "file";
 
     // ---- report ----
     public const string SubtitleReport = "Android phone recovery report";
@@ -62,7 +62,7 @@ public static class Strings
     public const string RowAccessOther = "Folder copy or image";
     public const string Source = "Source";
     public const string Technician = "Technician";
-    public const string Scan = "Report date";
+    public const string ReportDate = "Report date";
     public const string RowLicense = "Software";
     public const string Version = "Version";
     public const string FmtDateTime = "yyyy-MM-dd HH:mm";
@@ -70,15 +70,15 @@ public static class Strings
     public const string ReportMessages = "WhatsApp messages";
     public const string FChats = "chats";
     public const string ReportDeleted = "Deleted messages recovered";
-    public const string FTextAndFilesRecovered = "from free database space / from older backups";
+    public const string FFreeSpaceOrBackups = "from free database space / from older backups";
     public const string ReportRevokedNotices = "Deleted for everyone";
     public const string FPlaceholderOnly = "only the notice is left; the content is gone";
     public const string ReportCallRecordings = "Call recordings";
-    public const string RecordingFound = "playable";
-    public const string FInaccessible = "damaged";
+    public const string FPlayable = "playable";
+    public const string FDamaged = "damaged";
     public const string ReportCallsInDb = "Call log entries";
     public const string FDeletedInDb = "recovered after deletion";
-    public const string ReportRawFiles = "WhatsApp media files";
+    public const string ReportMediaFiles = "WhatsApp media files";
     public const string FDeletedFromDb = "no longer in any chat";
     public const string KFile = "Files";
     public const string WhatWasNotRetrieved = "What could not be read";
@@ -86,20 +86,20 @@ public static class Strings
     public const string CConversation = "Conversation";
     public const string CWa = "Messages";
     public const string CDeleted = "Deleted";
-    public const string CIntegrityNotices = "Deleted-for-everyone notices";
+    public const string CRevokedNotices = "Deleted-for-everyone notices";
     public const string RecordingsFound = "Call recordings found";
     public const string CWhen = "When";
     public const string CTo = "With";
     public const string CDuration = "Duration";
     public const string CState = "State";
     public const string CFileName = "File";
-    public const string RecordingMetaFound = "Playable";
-    public const string RecordingMetaInaccessible = "Damaged: ";
-    public const string RecordingMetaOnly = "In the recycle bin";
+    public const string RecordingPlayable = "Playable";
+    public const string RecordingDamaged = "Damaged: ";
+    public const string RecordingInRecycleBin = "In the recycle bin";
     public const string ReportFooterTagline = "Recovered with " + Branding.ProductName;
     public const string DisclaimerReportIssued = "This report lists what was read from the source, which was not altered.";
 
-    public const string CssVars = """
+    public const string ReportHead = """
 <!DOCTYPE html><html lang="en"><head><meta charset="utf-8"><title>Android phone recovery report</title>
 <style>
  :root{--ink:#1b1f24;--muted:#5b6470;--line:#d8dde3;--warn:#b3261e;--ok:#1e7a3a;--card:#f5f7f9}

@@ -76,7 +76,7 @@ public sealed class CaseViewModel : ObservableObject, IRefreshable
         kase.Info.Notes = notes;
         session.Settings.Technician = kase.Info.Technician;
         kase.Save();
-        kase.Log.Info(Strings.Started, Strings.CaseDetailsSaved);
+        kase.Log.Info(Strings.CaseCategory, Strings.CaseDetailsSaved);
         Refresh();
     }
 

@@ -122,7 +122,7 @@ public sealed class SaveViewModel : ObservableObject, IRefreshable
             if (files.Count > 0)
             {
                 FileExporter.WriteCsv(files, Path.Combine(folder, "media_files.csv"));
-                (copied, waiting) = FileExporter.Copy(source, files, Path.Combine(folder, Strings.MediaCopy), progress);
+                (copied, waiting) = FileExporter.Copy(source, files, Path.Combine(folder, Strings.PhoneFilesCopy), progress);
             }
 
             var callsCopied = recordings ? CallExporter.CopyRecordings(source, result.Recordings, Path.Combine(folder, Strings.RecordingsCopy), progress) : 0;
@@ -132,8 +132,8 @@ public sealed class SaveViewModel : ObservableObject, IRefreshable
             {
                 foreach (var m in result.Media)
                 {
-                    var dest = PathSafety.UniquePath(Path.Combine(folder, Strings.PhoneMediaCopy,
-                        m.Kind, PathSafety.SanitizeFileName(RecorderCatalog.OriginalName(m.File.Name), Strings.EvidenceFileName)));
+                    var dest = PathSafety.UniquePath(Path.Combine(folder, Strings.WhatsAppMediaCopy,
+                        m.Kind, PathSafety.SanitizeFileName(RecorderCatalog.OriginalName(m.File.Name), Strings.FallbackFileName)));
                     if (source.CopyTo(m.File, dest))
                         copiedMedia++;
                 }
