@@ -46,7 +46,7 @@ public partial class App : Application
         {
             // Log it where it can be read back, rather than only showing it to the user;
             // in the self-test it also fails the run with an exit code.
-            Shell?.Session.Log.Error(AuditKeys.CatConfig,
+            Shell?.Session.Log.Error(AuditKeys.CatApp,
                 AuditKeys.MsgUiHandler + ex.Exception.Message);
             if (selfTest is not null)
             {
@@ -325,11 +325,11 @@ public sealed class RecordingStateConverter : IValueConverter
     public object Convert(object value, Type t, object p, CultureInfo c) => value is RecordingState state
         ? state switch
         {
-            RecordingState.Present => AuditKeys.RecStateRecording,
-            RecordingState.Damaged => AuditKeys.RecStateResume,
-            _ => AuditKeys.RecStateIdle
+            RecordingState.Present => AuditKeys.RecStatePlayable,
+            RecordingState.Damaged => AuditKeys.RecStateDamaged,
+            _ => AuditKeys.RecStateInRecycleBin
         }
-        : AuditKeys.RecStateIdle;
+        : AuditKeys.RecStateInRecycleBin;
     public object ConvertBack(object value, Type t, object p, CultureInfo c) => Binding.DoNothing;
 }
 

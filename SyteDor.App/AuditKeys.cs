@@ -18,7 +18,7 @@ public static class AuditKeys
     public const string ArgDark = "--dark";
 
     // errors and what an automated run records instead of showing
-    public const string CatConfig = "App";
+    public const string CatApp = "App";
     public const string MsgUiHandler = "Unhandled error in the window: ";
     public const string CrashFile = "crash.txt";
     public const string MsgDialog = "confirm: ";
@@ -42,9 +42,9 @@ public static class AuditKeys
     public const string StepWarn = "WARN";
 
     // recording states and fields
-    public const string RecStateRecording = "Playable";
-    public const string RecStateResume = "Damaged";
-    public const string RecStateIdle = "In the recycle bin";
+    public const string RecStatePlayable = "Playable";
+    public const string RecStateDamaged = "Damaged";
+    public const string RecStateInRecycleBin = "In the recycle bin";
     public const string DashField = "—";
     public const string DurationFmt = @"h\:mm\:ss";
 }
