@@ -218,10 +218,10 @@ public bool CopyTo(PhoneFile file, string localPath, CancellationToken ct = defa
 public byte[] ReadHead(PhoneFile file, int max);
 /// <summary>Las RAICES donde se almacena el contenido del usuario, ya resueltas: texto para direccionar (/sdcard,
 /// /storage/emulated/0) y referencia INTERNA de la fuente (que en montaje es la carpeta local). Definir que es
-/// "mi carpeta" de escritura esta repetido en cada front; este es el unico lugar (UX-1). Las de almacenamiento
+/// "mi carpeta" de escritura esta repetido en cada front; este es el unico lugar. Las de almacenamiento
 /// de usuario (no /storage/emulated/0/DCIM sino lo que haya detras), no las abstractas FS_Roots.root de FlashTool.</summary>
 public IReadOnlyList<(string Name, string Folder)> StorageRoots();
-/// <summary>Lee varios ficheros RECICLANDO la conexion (UX-2): el listado no le basta a un asistente para decidir
+/// <summary>Lee varios ficheros RECICLANDO la conexion: el listado no le basta a un asistente para decidir
 /// que traer, porque hay que mirar los bytes -cabecera y trailer- y eso, en USB, se hace leyendo todo el fichero.
 /// Cada <paramref name="consume"/> recibe un flujo cuya longitud se da por adelantado (el protocolo lo exige) y
 /// que se ha de vaciar ENTERO: si el consumidor corta antes, el canal queda desalineado y las siguientes lecturas

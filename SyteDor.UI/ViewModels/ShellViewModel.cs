@@ -74,7 +74,7 @@ public sealed class ShellViewModel : ObservableObject
                 Strings.NavMedia => new MediaViewModel(Session),
                 Strings.NavSaveToCase => new SaveViewModel(Session),
                 Strings.NavCase => new CaseViewModel(Session),
-                Strings.NavLicense => (object)License,
+                Strings.NavLicense => License,
                 Strings.NavSettings => Settings,
                 _ => new HomeViewModel(Session, this),
             };

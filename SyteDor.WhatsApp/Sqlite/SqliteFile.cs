@@ -76,7 +76,7 @@ public sealed class SqliteFile
         for (int i = 0; i < olderVersions.Count; i++)
             olderVersions[i].CopyTo(combined, rep.Database.Length + (long)i * pageSize);
         var f = Open(combined);
-        int firstSidecarPage = (int)(rep.Database.Length / pageSize) + 1;
+        int firstSidecarPage = rep.Database.Length / pageSize + 1;
         for (int i = 0; i < olderVersions.Count; i++) f.OlderVersionPages.Add(firstSidecarPage + i);
         f.WalInfo = rep.Problem ?? $"replayed {rep.FramesApplied} frames ({rep.FramesIgnored} older-generation ignored), {olderVersions.Count} pages with older versions recovered";
         if (rep.Problem != null) f.Problems.Add(SqliteFileText.WalReplayedPartially + rep.Problem);

@@ -76,9 +76,9 @@ public static class SqliteWal
             return new(db, 0, ignored, new(), null);
 
         uint finalPageCount = fs[lastCommit].size;
-        if ((long)finalPageCount * pageSize > Array.MaxLength)
+        if (finalPageCount * pageSize > Array.MaxLength)
             return new(db, 0, ignored, new(), "WAL commit record declares a database size too large to rebuild in memory");
-        byte[] merged = new byte[(long)finalPageCount * pageSize];
+        byte[] merged = new byte[finalPageCount * pageSize];
         Array.Copy(db, merged, Math.Min(db.Length, merged.Length));
 
         var superseded = new List<byte[]>();
@@ -87,7 +87,7 @@ public static class SqliteWal
         {
             var (pgno, dataOffset, _, _) = fs[i];
             if (pgno == 0 || pgno > finalPageCount) continue;
-            long at = (long)(pgno - 1) * pageSize;
+            long at = (pgno - 1) * pageSize;
             if (!older.Add(pgno) || at + pageSize <= db.Length)
                 superseded.Add(merged.AsSpan((int)at, pageSize).ToArray());
 
