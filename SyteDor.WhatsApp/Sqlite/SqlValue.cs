@@ -1,5 +1,3 @@
-using System.Text;
-
 namespace SyteDor.WhatsApp.Sqlite;
 
 public readonly record struct SqlValue(
@@ -13,13 +11,4 @@ public readonly record struct SqlValue(
             byte[] blob => $"[BLOB: {blob.Length} bytes]",
             _ => Value.ToString() ?? "null",
         };
-
-    private bool PrintMembers(StringBuilder builder)
-    {
-        builder.Append("Value = ");
-        builder.Append(Value);
-        builder.Append(", SerialType = ");
-        builder.Append(SerialType);
-        return true;
-    }
 }
