@@ -11,8 +11,8 @@ public sealed class SqliteCarver
 
     public SqliteCarver(SqliteFile db)
     {
-        this._db = db;
-        this._tables = db.Schema
+        _db = db;
+        _tables = db.Schema
             .Where(table => table.Type == "table" && table.Columns.Count > 0 && !table.Name.StartsWith("sqlite_", StringComparison.Ordinal))
             .Select(table => (table, KindsFor(table)))
             .ToList();
@@ -144,8 +144,8 @@ public sealed class SqliteCarver
         HashSet<string> seen = new(StringComparer.Ordinal);
         foreach (CarvedRow row in found)
         {
-            SqliteSchemaObject schemaObject = _tables.First(x => x.Item1.Name == row.Table).Item1;
-            ApplyAffinity(row.Values, _tables.First(x => x.Item1.Name == row.Table).Item2);
+            SqliteSchemaObject schemaObject = _tables.First(x => x.Object.Name == row.Table).Object;
+            ApplyAffinity(row.Values, _tables.First(x => x.Object.Name == row.Table).Columns);
             string key = RowKey(row.Values, schemaObject.RowIdColumn);
             if (liveKeys[row.Table].Contains(key)) { stats.DuplicatesOfLive++; continue; }
             if (seen.Add(row.Table + "\u0001" + key)) { result.Add(row); }
@@ -347,7 +347,7 @@ public sealed class SqliteCarver
         }
     }
 
-    public ColumnKind[] KindsOf(string table) => _tables.First(x => x.Item1.Name.Equals(table, StringComparison.OrdinalIgnoreCase)).Item2;
+    public ColumnKind[] KindsOf(string table) => _tables.First(x => x.Object.Name.Equals(table, StringComparison.OrdinalIgnoreCase)).Columns;
 
     private static bool TextLooksClean(SqlValue[] values)
     {
