@@ -383,7 +383,7 @@ public sealed class DeepViewModel : ObservableObject, IRefreshable, IDisposable
             return;
         }
 
-        var folder = Path.Combine(session.EnsureCase().Working, "previews", "item_" + f.Hash.Substring(0, 12));
+        var folder = Path.Combine(session.EnsureCase().Working, Text.PreviewsFolder, "item_" + f.Hash.Substring(0, 12));
         var source = session.Source;
         var disk = scanStream;
         var path = await Task.Run(() =>

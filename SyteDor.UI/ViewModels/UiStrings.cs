@@ -51,7 +51,7 @@ public static class Text
 
     public static string Str(string key) => Words.TryGetValue(key, out var text) ? text : key;
 
-    /// <summary>The working folder the previews are copied to.</summary>
+    /// <summary>The working folder the Files and Deep pages copy their previews to.</summary>
     public const string PreviewsFolder = "previews";
 
     public static string Photos(int n) => $"{n:N0} photos · ";
